@@ -1,0 +1,14 @@
+using System;
+
+public class MenuSwitcherAlert
+{
+    public string attackAlliance { get; set; }
+
+    public string targetContient { get; set; }
+
+    public Menuswitcher.AlertTypes type { get; set; }
+
+    public DateTime time { get; set; }
+
+    public string research { get; set; }
+}
