@@ -176,7 +176,7 @@ public class AIGame : MonoBehaviour
         {
             // Both values are cast to int, so the match depends on the underlying numeric values
             // of the two enum members.
-            if ((int)nation.currentAllianceName == (int)AI.Alliance.Name.Neutral)
+            if ((int)nation.currentAllianceName == (int)AI.Alliance.Name.neutral)
             {
                 nation.Init();
             }
@@ -229,7 +229,7 @@ public class AIGame : MonoBehaviour
         PlayerAI.SC.TechTree.RuntimeUpdateRecon2And4ForPlayer();
         foreach (var nation in AllNations)
         {
-            if ((int)nation.currentAllianceName == (int)AI.Alliance.Name.Neutral)
+            if ((int)nation.currentAllianceName == (int)AI.Alliance.Name.neutral)
             {
                 nation.Init();
             }

@@ -1090,6 +1090,7 @@ public class Nation : MonoBehaviour {
         get {
             return _position;
         }
+        set { _position = value; }
     }
 
     public Alliance.Name StartAllianceName {

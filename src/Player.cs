@@ -480,7 +480,7 @@ public class Player : MonoBehaviour
                             {
                                 if (selectednation.Neighbors[i] == secondnation)
                                 {
-                                    if (secondnation.currentAllianceName == Alliance.Name.NONE && secondnation.currentstate != Nation.State.getaquired)
+                                    if (secondnation.currentAllianceName == Alliance.Name.neutral && secondnation.currentstate != Nation.State.getaquired)
                                     {
                                         expandable = true;
                                     }
@@ -1058,7 +1058,7 @@ public class Player : MonoBehaviour
 				}
 			}
 			
-			if(_assignedAI.TechTree.ChosenSuperWeapon == TechTree.PickedSuperWeapon.None)
+			if(_assignedAI.TechTree.ChosenSuperWeapon == TechTreeSuperWeapon.WeaponTypes.NONE)
 			{
 				retval = true;
 			}

@@ -46,7 +46,7 @@ namespace AI
                 {
                     foreach (Nation m in n.Neighbors)   // Look in neighbors 
                     {
-                        if (m.currentstate == Nation.State.neutral ||        // If free to expand is found, end loop
+                        if (m.currentstate == Nation.State.idle ||        // If free to expand is found, end loop
                             m.currentstate == Nation.State.destroyed)
                         {
                             nationToExpand = n;
@@ -66,7 +66,7 @@ namespace AI
                 {
                     Nation neighbor = neighbors.FirstOrDefault(
                         n => n.currentAllianceName == Alliance.Name.neutral && 
-                        (n.currentstate == Nation.State.neutral || n.currentstate == Nation.State.destroyed)
+                        (n.currentstate == Nation.State.idle || n.currentstate == Nation.State.destroyed)
                         );
 
                     if (neighbor != null)

@@ -69,6 +69,7 @@ namespace AI
             _techTree = new TechTree(techTreeStart);
             isWorldLeader = false;
             wasBig = false;
+            BuildOrderChain();
         }
 
 

@@ -1,0 +1,60 @@
+// Stand-in for Unity's engine (UnityEngine.Rect): a rectangle by left, top, width and height
+// (GUI coordinates: origin top-left).
+using System;
+
+namespace UnityEngine
+{
+	public struct Rect
+	{
+		float m_XMin;
+		float m_YMin;
+		float m_Width;
+		float m_Height;
+
+		public Rect(float left, float top, float width, float height)
+		{
+			m_XMin = left;
+			m_YMin = top;
+			m_Width = width;
+			m_Height = height;
+		}
+
+		public float x { get { return m_XMin; } set { m_XMin = value; } }
+		public float y { get { return m_YMin; } set { m_YMin = value; } }
+		public float width { get { return m_Width; } set { m_Width = value; } }
+		public float height { get { return m_Height; } set { m_Height = value; } }
+		public float xMin { get { return m_XMin; } }
+		public float yMin { get { return m_YMin; } }
+		public float xMax { get { return m_XMin + m_Width; } }
+		public float yMax { get { return m_YMin + m_Height; } }
+		public Vector2 center { get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); } }
+
+		public bool Contains(Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		public static bool operator ==(Rect lhs, Rect rhs)
+		{
+			return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
+		}
+
+		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
+
+		public override bool Equals(object other)
+		{
+			return other is Rect && this == (Rect)other;
+		}
+
+		public override int GetHashCode()
+		{
+			return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
+		}
+
+		public override string ToString()
+		{
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+				"(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
+	}
+}
