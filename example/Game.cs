@@ -34,8 +34,8 @@ public class Game
 	}
 
 	/// <summary>
-	/// A fresh start of the app: clears the engine, points its data folders into dataDir (the saved
-	/// prefs live there), loads the scene and runs the first frames.
+	/// A fresh start of the app: clears the engine, points its persistent and streaming folders into
+	/// dataDir (the saved prefs live there), loads the scene and runs the first frames.
 	/// </summary>
 	public static Game Start(string dataDir)
 	{
@@ -46,6 +46,8 @@ public class Game
 		Host.Clear();
 		SetPaths(dataDir);
 		Host.Log = game.log;
+		// the game's scene is "scene_0": the OBB loader (Loader.FetchOBB) loads it by that name
+		Host.RegisterLevel("scene_0", Scene.Build);
 		ResetGameStatics();
 		Host.LoadScene(Scene.Build);
 		Host.Step(StartFrames);
@@ -54,7 +56,8 @@ public class Game
 
 	static void SetPaths(string dataDir)
 	{
-		Host.DataPath = Path.Combine(dataDir, "data");
+		// the app's bundled data (Data/ beside the program): the save database the game copies
+		Host.DataPath = Path.Combine(AppContext.BaseDirectory, "Data");
 		Host.PersistentDataPath = dataDir;
 		Host.StreamingAssetsPath = Path.Combine(dataDir, "streaming");
 	}

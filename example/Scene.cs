@@ -1071,6 +1071,8 @@ public static class Scene
 		for (int i = 0; i < 4; i++) {
 			Button(research.transform, "ResearchRequest" + i, playerButtons);
 		}
+		Button(research.transform, "ResearchSuperWeaponRequest" + (int)TechTreeSuperWeapon.WeaponTypes.TSAR, playerButtons);
+		Button(research.transform, "ResearchSuperWeaponRequest" + (int)TechTreeSuperWeapon.WeaponTypes.STEALTHBOMBER, playerButtons);
 		Button(research.transform, "AbortResearch_", playerButtons);
 		menus[(int)Menuswitcher.MainMenus.Research] = research;
 

@@ -10,10 +10,12 @@
  *   2 InGame     the in-game menu (alert line, fast play toggle)
  *   3 GameOver   won/lost screen with the game's figures
  *   4 TrueEnd    true-ending screen with the game's figures
- *   5 Credits    the credits (creditsBuilder builds them when the menu opens)
+ *   5 Credits    the credits (creditsBuilder builds them when the menu opens and clears them
+ *                when it closes)
  *   6            (unused, so that the research menu keeps number 7)
  *   7 Research   research menu opened by Player.SelectResearch; its buttons are Player's
- *                (ResearchRequest0..3, AbortResearch_); it closes by itself once the player's
+ *                (ResearchRequest0..3, ResearchSuperWeaponRequest1..2 = TSAR, STEALTHBOMBER,
+ *                AbortResearch_); it closes by itself once the player's
  *                command is no longer readyresearch
  *
  * Buttons: the tk2dUIItems in wiredButtons call the method named by their object name less its
@@ -208,6 +210,10 @@ public class Menuswitcher : MonoBehaviour
 
 	public void Do_ToMenu(int menu)
 	{
+		// the credits builder stays active (see the scene): leaving the credits clears them
+		if (currentMenu == MainMenus.Credits && creditsBuilder != null) {
+			creditsBuilder.KillIt();
+		}
 		currentMenu = (MainMenus)menu;
 		for (int i = 0; i < menus.Length; i++) {
 			if (menus[i] != null) {
@@ -224,6 +230,8 @@ public class Menuswitcher : MonoBehaviour
 			rotater.idlerotate = false;
 			rotater.RotateTo(selectedAlliance, 1f);
 			SetText(selectionInfoText, string.Empty);
+			// the unlocks earned meanwhile (saved counters and conquests) take effect
+			unlockManager.LoadState();
 			RefreshSelection();
 			break;
 		case MainMenus.Credits:
@@ -463,8 +471,12 @@ public class Menuswitcher : MonoBehaviour
 
 	IEnumerator CheckForTrueEndingSoon()
 	{
-		// the disarming nation reports its update right after the alert
+		// the disarming nation reports its update right after the alert; the enemies' arsenals are
+		// counted again first (the decision map does so only every 5 s)
 		yield return new WaitForEndOfFrame();
+		foreach (AIWrapper enemy in AIGame.Instance.EnemyAIs) {
+			enemy.SC.DME.Recalculate();
+		}
 		GameOver.Instance.CheckForTrueEnding();
 	}
 

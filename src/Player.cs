@@ -1015,6 +1015,15 @@ public class Player : MonoBehaviour
         }
         CleanUpRequest();
     }
+
+    public void ResearchSuperWeaponRequest(TechTreeSuperWeapon.WeaponTypes type)
+    {
+        if (_assignedAI.TechTree.GetSuperWeaponState(type) == TechTreeSuperWeapon.WeaponStates.CanResearch && _assignedAI.DME.Alliance.SuperWeaponManager.AssignedType == TechTreeSuperWeapon.WeaponTypes.NONE)
+        {
+            _assignedAI.DME.Alliance.SuperWeaponManager.ResearchSuperWeapon(type);
+        }
+        CleanUpRequest();
+    }
     #endregion
 
     #region Destroymenu

@@ -18,10 +18,9 @@ public class ServerManager : MonoBehaviour
 {
   #region consts
   /// <summary>
-  /// The epoch is marked Local and is paired with DateTime.Now. Subtraction ignores Kind, so the
-  /// results count seconds from local midnight of 1 January 1970, not UTC.
+  /// The Unix epoch: midnight UTC of 1 January 1970, paired with DateTime.UtcNow.
   /// </summary>
-  private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
+  private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
   // security secret
   private const string SECRET = "YOUR_SERVER_SECRET";
@@ -73,7 +72,7 @@ public class ServerManager : MonoBehaviour
   public static double GetCurrentUnixTimestampSeconds()
   {
     // The result is a double with a fractional part, not a whole number of seconds.
-    return (DateTime.Now - UnixEpoch).TotalSeconds;
+    return (DateTime.UtcNow - UnixEpoch).TotalSeconds;
   }
 
   /// <summary>
@@ -81,7 +80,7 @@ public class ServerManager : MonoBehaviour
   /// </summary>
   public static DateTime DateTimeFromUnixTimestampSeconds(double seconds)
   {
-    // Example: 86400 gives 2 January 1970 at 00:00, marked as local time.
+    // Example: 86400 gives 2 January 1970 at 00:00 UTC.
     return UnixEpoch.AddSeconds(seconds);
   }
 

@@ -400,6 +400,7 @@ public class SoundMachine : MonoBehaviour
 	public void ToMainMenu()
 	{
 		StartCoroutine(CrossFade(2.0f, MusicTrack, MusicTrack.clip,music[0]));
+		MusicTrack.loop=true;
 		if (Track1.clip == sfx[10])
 		{//stop countdown sound in case timer didn't run to end
 			StartCoroutine(FadeAudio(fadeTime, Fade.Out, Track1,sfx[10]));
@@ -447,7 +448,7 @@ public class SoundMachine : MonoBehaviour
 	public void SwitchPlayerMusicVolume(float newvolume)
 	{	
 			float oldvolume = playermusicvolumeadjust;
-			MusicTrack.volume = (MusicTrack.volume/oldvolume)*newvolume;
+			MusicTrack.volume = oldvolume > 0 ? (MusicTrack.volume/oldvolume)*newvolume : basemusicvolume*newvolume;
 			playermusicvolumeadjust=newvolume;
 	
 	}
@@ -513,7 +514,7 @@ public class SoundMachine : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 				i += step * Time.deltaTime / Time.timeScale;
 			}
-			track.volume = end;
+			track.volume = track==MusicTrack ? end*basemusicvolume : end;
 		}
 	}
 	

@@ -276,7 +276,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 
 	public override void GotHit ()
 	{
-		firingNation.CurrentAlliance.SuperWeaponManager.ConfirmStealthDestroyed();
+		belongingAlliance.SuperWeaponManager.ConfirmStealthDestroyed();
 		base.GotHit ();
 	}
 	

@@ -37,7 +37,7 @@ public class VectorcircleTD : MonoBehaviour {
         linePoints = new Vector2[51];
         newlineradius = lineradius / 640 * Screen.height;
         newlinethick = linethick / 640 * Screen.height;
-        myLine = new VectorLine("line1", linePoints, Color.white, lineMat, newlinethick);
+        myLine = new VectorLine("line1", linePoints, Color.white, lineMat, newlinethick, LineType.Continuous, Joins.None);
         myLine.MakeCircle(new Vector2(Screen.width/2f,Screen.height/2f), newlineradius,50);
         if (continous)
         {

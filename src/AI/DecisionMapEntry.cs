@@ -27,7 +27,9 @@ namespace AI
 		public event EventHandler<MinRocketsForFSArgs> MinRocketsForFSUpdateEvent;
 
 		/// <summary>
-		/// Creates the AI's alliance, which takes over the nations carrying its name.
+		/// Creates the AI's alliance, which takes over the nations carrying its name. The alliance
+		/// stays dirty: the game initialises its nations (health) afterwards, so the first
+		/// recalculation gathers them again.
 		/// </summary>
 		public DecisionMapEntry(Subcommandante ai)
 		{
@@ -42,6 +44,7 @@ namespace AI
 		public void Recalculate()
 		{
 			int oldTotal = _numRocketsTotal;
+			_alliance.IsDirty = false;
 			Gather();
 			if (_numRocketsTotal != oldTotal)
 			{
@@ -71,6 +74,7 @@ namespace AI
 			{
 				_alliance.Reset();
 				Gather();
+				_alliance.IsDirty = true;   // the game initialises the nations afterwards
 			}
 			if (_numRocketsTotal != oldTotal)
 			{
@@ -115,8 +119,6 @@ namespace AI
 			// share of attacks among the alliance's aggressive moves (attacks and expansions)
 			int moves = _attacksOverall + _expansionsOverall;
 			_agressionFactor = moves > 0 ? (float)_attacksOverall / moves : 0f;
-
-			_alliance.IsDirty = false;
 		}
 
 		private void RaiseMinRocketsForFSUpdate()

@@ -20,6 +20,7 @@ namespace AI
             acceptedOrders = new List<Order.OrderType>() {
 				Order.OrderType.Attack, 
 				Order.OrderType.Defend,
+				Order.OrderType.AutoDefend,
 				Order.OrderType.CounterStrike,
 				Order.OrderType.FirstStrike
 			};

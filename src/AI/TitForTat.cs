@@ -66,7 +66,8 @@ namespace AI
 				record.draws.RemoveAt(0);
 			}
 
-			if (record.paroleDraws > 0)
+			bool onParole = record.paroleDraws > 0;
+			if (onParole)
 			{
 				record.paroleDraws--;
 			}
@@ -75,7 +76,7 @@ namespace AI
 			{
 				record.hostileDraws++;
 				record.cleanDraws = 0;
-				if (record.paroleDraws == 0 && HostileAmongLast(record, _triggerWindow) >= _triggerCount)
+				if (!onParole && HostileAmongLast(record, _triggerWindow) >= _triggerCount)
 				{
 					record.stack++;
 				}

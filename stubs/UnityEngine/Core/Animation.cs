@@ -142,7 +142,14 @@ namespace UnityEngine
 		internal bool m_Playing;
 		internal double m_StartedAt;
 
-		public AudioClip clip { get; set; }
+		AudioClip m_Clip;
+
+		/// <summary>Setting another clip stops the playing one, as in Unity (Play starts the new one).</summary>
+		public AudioClip clip
+		{
+			get { return m_Clip; }
+			set { if ((object)value != (object)m_Clip) m_Playing = false; m_Clip = value; }
+		}
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
 
