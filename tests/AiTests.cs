@@ -34,7 +34,7 @@ public class AiTests
 	/// </summary>
 	public static TestGame StartAgainst(Alliance.Name enemy, int enemies, string saveDir = null, System.Action setup = null)
 	{
-		for (int seed = 1; ; seed++) {
+		for (int seed = 1; seed <= 50; seed++) {
 			TestGame g = new TestGame(saveDir);
 			UnityEngine.Random.seed = seed;
 			g.Run("click Do_ToMenu1");
@@ -47,6 +47,7 @@ public class AiTests
 				return g;
 			}
 		}
+		throw new System.InvalidOperationException("no draw of enemies holds " + enemy);
 	}
 
 	public static AIWrapper AI(Alliance.Name alliance)

@@ -164,6 +164,8 @@ public class AttackDefendTests
 		// missile silos and hardened silos: room for 5 rockets in each nation
 		TestGame g = StartFacingUsa(new int[] { 0, 4, 0, 0 });
 		Idle("WesternEurope");
+		// North Korea's unseeded choices (joining the strike) would reorder the shared dice
+		TestGame.Find<AIWrapper>("AI_NorthKorea").StopGame();
 		Subcommandante westernEurope = TestGame.Find<AIWrapper>("AI_WesternEurope").SC;
 		object general = typeof(Subcommandante).GetField("general", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(westernEurope);
 		typeof(Agent).GetField("rnd", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(general, new DiceShowingZero());
