@@ -56,8 +56,8 @@ public class Game
 
 	static void SetPaths(string dataDir)
 	{
-		// the app's bundled data (Data/ beside the program): the save database the game copies
-		Host.DataPath = Path.Combine(AppContext.BaseDirectory, "Data");
+		// the app's bundled data (src/Raw, copied beside the program): the save database the game copies
+		Host.DataPath = AppContext.BaseDirectory;
 		Host.PersistentDataPath = dataDir;
 		Host.StreamingAssetsPath = Path.Combine(dataDir, "streaming");
 	}
