@@ -56,7 +56,7 @@ public class AiTests
 	}
 
 	/// <summary>What the AI wants (its needs and its current wants): arm, attack, expand, research, disarm.</summary>
-	public static void Wants(Subcommandante sc, params float[] w)
+	internal static void Wants(Subcommandante sc, params float[] w)
 	{
 		sc.SetParameters(w.Select(x => (double)x).ToArray());
 		AISettings s = sc.SettingsFromAI;
@@ -72,7 +72,7 @@ public class AiTests
 	/// player makes the first move (a cruise missile built at USA_1, or the given move): standard
 	/// mode begins, and the AI's next act, a second later, is the attack.
 	/// </summary>
-	public static void FirstMove(TestGame g, Nation attacker, System.Action move = null)
+	internal static void FirstMove(TestGame g, Nation attacker, System.Action move = null)
 	{
 		Play(g, 30, () => attacker.currentstate == Nation.State.active);
 		Wants(attacker.CurrentAlliance.AI, 0, 1, 0, 0, 0);
@@ -89,7 +89,7 @@ public class AiTests
 	/// The nation took a hit: the health averages of the alliances differ (on equal health the
 	/// decision map drops one attack in two), counted as the map counts every five seconds.
 	/// </summary>
-	public static void Hit(string nation)
+	internal static void Hit(string nation)
 	{
 		TestGame.Nation(nation).RecieveDamage();
 		DecisionMap.Instance.Recalculate();

@@ -27,7 +27,7 @@ public class GameOverTests
 	/// Brasil_2. Brasil_1 keeps that many cruise missiles (its interceptors), and Brasil's AI makes
 	/// no move (it would build more now and then).
 	/// </summary>
-	public static void ArmAgainstBrasil(int brasilCruise)
+	internal static void ArmAgainstBrasil(int brasilCruise)
 	{
 		TestGame.Nation("USA_2").rocketAmount[1] = 1;
 		TestGame.Nation("USA_1").rocketAmount[2] = 1;
@@ -35,7 +35,7 @@ public class GameOverTests
 		AiTests.AI(Alliance.Name.Brasil).SetActionDelay(1000f);
 	}
 
-	public static void Fire(TestGame g, string from, string at)
+	internal static void Fire(TestGame g, string from, string at)
 	{
 		g.Run("tap " + from, "wait 0.3", "click PressAttack_", "tap " + at);
 	}
