@@ -39,6 +39,8 @@ public class AttackDefendTests
 		usa1.BuildRocket(null, 2);
 		g.Run("wait 21");
 		Assert.Equal(0, BurnMarkPixels());
+		// no interceptor: the enemy's one-in-ten defence roll is unseeded
+		TestGame.Nation("WesternEurope_1").rocketAmount[0] = 0;
 
 		g.Run("tap USA_1", "wait 0.3", "click PressAttack_", "wait 0.5", "tap WesternEurope_1");
 		string flying = g.Run("state");
