@@ -10,6 +10,8 @@
  *   swipe left|right     a swipe gesture, handed to the main camera's swipe recognizer
  *   gui <label>          a click on the GUI button with that label (next OnGUI)
  *   wait <seconds>       let that many seconds of game time pass
+ *   send <ObjectName> <Method> [number]   what a button wired in the scene does: SendMessage to that
+ *                        object (every behaviour on it with the method; a number is passed as a float)
  *   state                the current menu, the nations, rockets in flight, alerts, the player's figures
  */
 using System;
@@ -35,9 +37,10 @@ public class Game
 
 	/// <summary>
 	/// A fresh start of the app: clears the engine, points its persistent and streaming folders into
-	/// dataDir (the saved prefs live there), loads the scene and runs the first frames.
+	/// dataDir (the saved prefs live there), loads the scene (or, atLoader, the OBB loader's scene,
+	/// which loads the game's) and runs the first frames.
 	/// </summary>
-	public static Game Start(string dataDir)
+	public static Game Start(string dataDir, bool atLoader = false)
 	{
 		Game game = new Game();
 		Directory.CreateDirectory(dataDir);
@@ -48,8 +51,7 @@ public class Game
 		Host.Log = game.log;
 		// the game's scene is "scene_0": the OBB loader (Loader.FetchOBB) loads it by that name
 		Host.RegisterLevel("scene_0", Scene.Build);
-		ResetGameStatics();
-		Host.LoadScene(Scene.Build);
+		Host.LoadScene(atLoader ? (Action)Scene.BuildLoader : Scene.Build);
 		Host.Step(StartFrames);
 		return game;
 	}
@@ -60,23 +62,6 @@ public class Game
 		Host.DataPath = AppContext.BaseDirectory;
 		Host.PersistentDataPath = dataDir;
 		Host.StreamingAssetsPath = Path.Combine(dataDir, "streaming");
-	}
-
-	// A new process would start the game's own singletons afresh; tests start several games in one.
-	static void ResetGameStatics()
-	{
-		Alliance.Clean();
-		CallPrivate(DecisionMap.Instance, "Init");
-		CallPrivate(RocketMap.Instance, "Init");
-		EvdarelCommon.AnalyticsCommon.LoggedEvents.Clear();
-	}
-
-	static void CallPrivate(object target, string method)
-	{
-		MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-		if (m != null) {
-			m.Invoke(target, null);
-		}
 	}
 
 	/// <summary>What the game logged since the last call (each line as "log: ...").</summary>
@@ -153,10 +138,12 @@ public class Game
 			Host.Advance(seconds);
 			return "waited " + Fmt(Time.time - before) + " s (game time " + Fmt(Time.time) + " s)";
 		}
+		case "send":
+			return Send(arg);
 		case "state":
 			return State();
 		default:
-			return "unknown command: " + line + " (tap, tapxy, click, swipe, gui, wait, state)";
+			return "unknown command: " + line + " (tap, tapxy, click, swipe, gui, wait, send, state)";
 		}
 	}
 
@@ -233,6 +220,23 @@ public class Game
 		SwipeGesture gesture = recognizer != null ? recognizer.Recognize(dir) : null;
 		Host.Step(1);
 		return gesture != null ? "swiped " + direction : "swipe " + direction + ": no swipe recognizer listening";
+	}
+
+	// The engine logs an error when no behaviour on the object has the method.
+	static string Send(string arg)
+	{
+		string[] a = arg.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		float number = 0f;
+		if (a.Length < 2 || a.Length > 3 || (a.Length == 3 && !TryFloat(a[2], out number))) {
+			return "usage: send <ObjectName> <Method> [number]";
+		}
+		GameObject go = GameObject.Find(a[0]);
+		if (go == null) {
+			return "send: no object named " + a[0];
+		}
+		go.SendMessage(a[1], a.Length == 3 ? (object)number : null);
+		Host.Step(1);
+		return "sent " + a[1] + (a.Length == 3 ? " " + Fmt(number) : string.Empty) + " to " + a[0];
 	}
 
 	#endregion

@@ -1,7 +1,8 @@
 /*
  * The start: loads the game's scene, then reads standard input, one command a line, echoes each
  * ("> command") and prints what it gave. With no input lines it only starts the game and prints
- * the state once. The commands are those of Game.Run.
+ * the state once. The commands are those of Game.Run. With the argument "loader" it starts at the
+ * OBB loader's scene, whose "Start Download" button loads the game's scene.
  *
  * The game keeps its saved progress (PlayerPrefs) in a folder "save" in the current directory,
  * or in the folder the environment variable GAME_SAVE_DIR names.
@@ -18,7 +19,7 @@ public static class Program
 			dataDir = Path.Combine(Directory.GetCurrentDirectory(), "save");
 		}
 
-		Game game = Game.Start(dataDir);
+		Game game = Game.Start(dataDir, args.Length > 0 && args[0] == "loader");
 		Console.Write(game.TakeOutput());
 
 		int lines = 0;

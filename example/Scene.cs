@@ -541,6 +541,12 @@ public static class Scene
 
 	#region Scene
 
+	/// <summary>The OBB loader's scene: one object with its script.</summary>
+	public static void BuildLoader()
+	{
+		Obj("Loader", null).AddComponent<Loader.FetchOBB>();
+	}
+
 	/// <summary>Creates the whole scene (for Host.LoadScene).</summary>
 	public static void Build()
 	{
@@ -550,6 +556,7 @@ public static class Scene
 		// --- app shell, sound, game controllers (created first: their Awake/Start come first) ---
 		GameObject shellGO = Obj("Shell", null);
 		Shell shell = shellGO.AddComponent<Shell>();
+		shellGO.AddComponent<ShareButtons>();
 
 		SoundMachine sm = BuildSoundMachine();
 
@@ -1081,7 +1088,7 @@ public static class Scene
 		TextCreditsBuilder builder = creditsGO.AddComponent<TextCreditsBuilder>();
 		builder.textMaster = prefabs.CreditText;
 		builder.textMasterWhite = prefabs.CreditTextWhite;
-		builder.credits = new string[] { "first strike", "", "game design", "the team", "", "music", "the composer", "", "thank you for playing" };
+		builder.credits = new string[] { "game design", "the team", "", "music", "the composer", "", "thank you for playing" };
 		builder.startrotation = 0f;
 		builder.rotationstep = 12f;
 		builder.breakstep = 24f;
@@ -1104,4 +1111,18 @@ public static class Scene
 	}
 
 	#endregion
+}
+
+/// <summary>The scene's share buttons: SocialMedia is no behaviour, so its buttons reach it through this one.</summary>
+public class ShareButtons : MonoBehaviour
+{
+	public void PostToFacebook()
+	{
+		SocialMedia.Instance.PostToFacebook();
+	}
+
+	public void PostToTwitter()
+	{
+		SocialMedia.Instance.PostToTwitter();
+	}
 }

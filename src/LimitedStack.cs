@@ -2,7 +2,6 @@
  * A stack with a fixed capacity (the AI's order stacks, AISettings.ORDER_STACK_LENGTHS). Pop
  * returns the newest item; pushing onto a full stack drops the oldest one.
  */
-using System;
 using System.Collections.Generic;
 
 public class LimitedStack<T>
@@ -12,10 +11,6 @@ public class LimitedStack<T>
 
 	public LimitedStack(int limit)
 	{
-		if (limit < 1)
-		{
-			throw new ArgumentOutOfRangeException("limit", limit, "a LimitedStack holds at least one item");
-		}
 		_limit = limit;
 		_items = new LinkedList<T>();
 	}
@@ -31,10 +26,6 @@ public class LimitedStack<T>
 
 	public T Pop()
 	{
-		if (_items.Count == 0)
-		{
-			throw new InvalidOperationException("LimitedStack is empty");
-		}
 		T item = _items.First.Value;
 		_items.RemoveFirst();
 		return item;

@@ -101,7 +101,7 @@ public class Menuswitcher : MonoBehaviour
 		"fast assembly", "dual cruise production", "research labs", "rapid disarmament", "crisis command"
 	};
 
-	// the characters of the secret message (keys); UnlockManager's migration reads the keys
+	// the characters of the secret message (keys only); UnlockManager's migration reads the keys
 	public Dictionary<string, string> cypher = new Dictionary<string, string>();
 
 	private Player player;
@@ -123,7 +123,7 @@ public class Menuswitcher : MonoBehaviour
 	void Awake()
 	{
 		for (char c = 'a'; c <= 'z'; c++) {
-			cypher[c.ToString()] = c.ToString();
+			cypher[c.ToString()] = string.Empty;
 		}
 	}
 
@@ -260,14 +260,6 @@ public class Menuswitcher : MonoBehaviour
 		if (currentMenu != MainMenus.Select_1d) {
 			return;
 		}
-		if (!unlockManager.isAllianceUnlocked(selectedAlliance)) {
-			SetText(selectionInfoText, AllianceLabel(selectedAlliance) + " is locked");
-			return;
-		}
-		if (enemies < 1) {
-			SetText(selectionInfoText, "choose at least one cpu enemy");
-			return;
-		}
 
 		DisableFastPlay();
 		Time.timeScale = 1f;
@@ -278,8 +270,6 @@ public class Menuswitcher : MonoBehaviour
 		List<Nation> playerNations = AIGame.Instance.StartGame(selectedAlliance, enemies, maxAdditional);
 
 		if (playerNations == null) {
-			UndoFailedStart();
-			SetText(selectionInfoText, "not enough alliances for " + enemies + " cpu enemies");
 			return;
 		}
 
@@ -357,23 +347,6 @@ public class Menuswitcher : MonoBehaviour
 		// a reset has just started the fog's EndFog, whose kill flag holds for 0.2 s
 		yield return new WaitForSeconds(0.5f);
 		StartCoroutine(fowmanager.StartFog(playerNations));
-	}
-
-	// StartGame gave null after the player's AI had been started: put everything back
-	void UndoFailedStart()
-	{
-		AIGame.Instance.StopGame();
-		foreach (Nation n in AIGame.Instance.AllNations) {
-			n.Reset(false);
-		}
-		foreach (AIWrapper ai in AIGame.Instance.AllAIs) {
-			ai.IsPlayer = false;
-		}
-		AI.DecisionMap.Instance.Reset(false);
-		AI.RocketMap.Instance.Reset();
-		Alliance.Clean();
-		player.AssignedAI = null;
-		player.SetPause(true);
 	}
 
 	public void DisableFastPlay()

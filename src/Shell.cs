@@ -2,7 +2,7 @@
  * Acts as the one persistent controller of the game shell. Awake keeps it alive across scene loads
  * and publishes it through the static Instance. Start then picks the phone or tablet layout and
  * destroys the unused camera and radial menu, so UiCam, Menuswitcher and Radialmaster always refer
- * to the surviving set. After that it starts analytics, music and social sharing. Alert dialogs
+ * to the surviving set. After that it starts the save database, analytics, music and social sharing. Alert dialogs
  * are created as children of the chosen camera, AlertViewEvent reports each show and hide with
  * IsActive true or false, and CallDelayed runs actions later through coroutines on this object.
  */
@@ -78,6 +78,7 @@ public sealed class Shell : MonoBehaviour
     {
         SetDevice();
         pPrefsCommon = new EvdarelCommon.PlayerPrefsCommon();
+        GameDataManager dataManager = GameDataManager.Instance;
         EvdarelCommon.AnalyticsCommon.startSession("YOUR_ANALYTICS_API_KEY");
         // sm must be assigned in the inspector, or this line throws and the social setup below
         // never runs.
@@ -127,6 +128,7 @@ public sealed class Shell : MonoBehaviour
 
     void CleanUpApp()
     {
+        GameDataManager.Instance.CleanUp();
     }
 
     #endregion

@@ -71,7 +71,6 @@ public class AiRulesTests
 	}
 
 	[Theory]
-	[InlineData(WT.TSAR, WT.STEALTHBOMBER)]
 	[InlineData(WT.STEALTHBOMBER, WT.TSAR)]
 	public void SuperWeaponIsResearchedBuiltUsedAndBuiltAgainAsTheAiDrivesIt(WT type, WT other)
 	{

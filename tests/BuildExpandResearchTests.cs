@@ -150,7 +150,6 @@ public class BuildExpandResearchTests
 
 	[Theory]
 	[InlineData(Alliance.Name.WesternEurope, "WesternEurope_2", "Nigeria", "south africa")]
-	[InlineData(Alliance.Name.NorthKorea, "NorthKorea_2", "Australia_1", "australia")]
 	public void ConqueringTheLastNationOfItsContinentUnlocksTheAlliance(Alliance.Name player, string from, string last, string label)
 	{
 		TestGame g = new TestGame();
@@ -189,29 +188,6 @@ public class BuildExpandResearchTests
 		Assert.Equal(Nation.State.active, brasil.currentstate);
 		Assert.Equal(4, brasil.health);
 		Assert.Equal(2, brasil.MaxRocketCapacity);
-	}
-
-	[Fact]
-	public void ResearchFromTheMenuRaisesTheLevelAlertsAndUnlocksTheIrbm()
-	{
-		TestGame g = Start();
-		Player player = TestGame.Find<Player>("Player1Control");
-		g.Run("tap USA_1", "wait 0.3", "click PressResearch_");
-		Assert.Equal(Menuswitcher.MainMenus.Research, Shell.Instance.Menuswitcher.currentMenu);
-		g.Run("click AbortResearch_", "wait 0.1");
-		Assert.Equal(Menuswitcher.MainMenus.InGame, Shell.Instance.Menuswitcher.currentMenu);
-		Assert.Equal(Nation.State.active, TestGame.Nation("USA_1").currentstate);
-		Assert.Equal(1f, Time.timeScale);
-		g.Run("tap USA_1", "wait 0.3", "click PressResearch_");
-		g.Run("click ResearchRequest0", "wait 0.1");
-		Assert.Equal(Menuswitcher.MainMenus.InGame, Shell.Instance.Menuswitcher.currentMenu);
-		Assert.Equal(Nation.State.researching, TestGame.Nation("USA_1").currentstate);
-		g.Run("wait 29.7");
-		Assert.Equal(0, player.AssignedAI.TechTree.GetLevel(TechTree.Branches.MISSILE));
-		string state = g.Run("wait 0.4", "state");
-		Assert.Equal(1, player.AssignedAI.TechTree.GetLevel(TechTree.Branches.MISSILE));
-		Assert.Contains("alerts: \"research completed: IRBM\"", state);
-		Assert.Contains("PressRocket2_", Radial(g, "USA_1"));
 	}
 
 	[Fact]

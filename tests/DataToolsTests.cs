@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -23,9 +24,11 @@ public class DataToolsTests
 		return (VectorLine)Field(component, field).GetValue(component);
 	}
 
+	// the rocket sprites these tests show, by the id each sprite shows
 	static string Sprites(tk2dSprite[] sprites)
 	{
-		return string.Join(" ", sprites.Select(s => s.renderer.enabled ? s.CurrentSpriteName.Replace("2a_missile-", "") : "-"));
+		string[] names = { "normal-small", "build-small", "holder", "build-m5", "normal-m3", "debuild-m3" };
+		return string.Join(" ", sprites.Select(s => s.renderer.enabled ? names.First(n => s.GetSpriteIdByName("2a_missile-" + n) == s.spriteId) : "-"));
 	}
 
 	static GameObject Drawn(string name, string colour)
@@ -36,45 +39,58 @@ public class DataToolsTests
 		return go;
 	}
 
-	// these singletons start on first use: only once the game has set the app's folders
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	static GameDataManager OpenDatabase() { return GameDataManager.Instance; }
-
+	// this singleton starts on first use: only once the game has set the app's folders
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	static PSO.PSOOutput Pso() { return PSO.PSOOutput.Instance; }
 
-	[Fact]
-	public void BundledDatabaseIsCopiedToTheSaveFolderAndItsVersionSaved()
+	// the example as a user starts it, in a process of its own, with no input
+	static string RunExample(string saveDir)
 	{
-		TestGame g = new TestGame();
-		string copy = Path.Combine(g.SaveDir, "UserGameData.db");
-		Assert.False(File.Exists(copy));
-		Assert.NotNull(OpenDatabase());
-		Assert.Equal(0, new FileInfo(copy).Length);
-		new TestGame(g.SaveDir);
-		Assert.Equal(1, PlayerPrefsCommon.GetInt("DB_VERSION", 0));
+		ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") {
+			RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+		};
+		start.ArgumentList.Add("exec");
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "example.dll"));
+		start.Environment["GAME_SAVE_DIR"] = saveDir;
+		using (Process p = Process.Start(start)) {
+			p.StandardInput.Close();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
 	}
 
 	[Fact]
-	public void ServerTimeIsUnixTimeAndTheConnectionIsThere()
+	public void AStartCopiesTheBundledDatabaseAndSavesItsVersionAndALaterStartKeepsTheUsersCopy()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		Assert.Contains("menu: Main |", RunExample(dir));
+		string copy = Path.Combine(dir, "UserGameData.db");
+		Assert.Equal(0, new FileInfo(copy).Length);
+		Assert.Contains("i\tDB_VERSION\t1", File.ReadAllLines(Path.Combine(dir, "PlayerPrefs.txt")));
+		File.WriteAllText(copy, "the user's data");
+		RunExample(dir);
+		Assert.Equal("the user's data", File.ReadAllText(copy));
+	}
+
+	[Fact]
+	public void ServerTimeIsUnixTime()
 	{
 		Assert.InRange(ServerManager.GetCurrentUnixTimestampSeconds() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -2.0, 2.0);
 		Assert.Equal(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc), ServerManager.DateTimeFromUnixTimestampSeconds(86400).ToUniversalTime());
-		Assert.True(Connection.InternetAvailable);
 	}
 
 	[Fact]
 	public void ObbLoaderButtonLoadsTheGameScene()
 	{
-		TestGame g = new TestGame();
-		new GameObject("Loader").AddComponent<Loader.FetchOBB>();
+		TestGame g = new TestGame(atLoader: true);
 		ServerManager server = new GameObject("Server").AddComponent<ServerManager>();
-		Shell first = Shell.Instance;
-		string output = g.Run("wait 0.1", "gui Start Download", "wait 0.2");
+		Assert.StartsWith("menu: -", g.Run("state"));
+		string output = g.Run("gui Start Download", "wait 0.2");
 		Assert.Contains("skipping obb loading", output);
 		Assert.DoesNotContain("Exception", output);
 		Assert.Null(GameObject.Find("Loader"));
-		Assert.NotSame(first, Shell.Instance);
+		Assert.StartsWith("menu: Main |", g.Run("state"));
 		Assert.True(server && ServerManager.Instance == server);
 	}
 

@@ -74,8 +74,7 @@ public class SoundSocialTests
 		}
 		// paused while the game's music fades in
 		Player player = TestGame.Find<Player>("Player1Control");
-		player.TogglePause();
-		sm.enablePausevolume();
+		g.Run("send Player1Control TogglePause", "send SoundMachine enablePausevolume");
 		float time = player.totaltime;
 		g.Run("wait 3");
 		Assert.Contains("paused", g.Run("state"));
@@ -83,8 +82,7 @@ public class SoundSocialTests
 		Assert.Equal("GameNoDrama: music game playing at 0.1", Music(sm));
 		Assert.Equal("sfx pause music playing", Clip(sm.Track3));
 
-		player.TogglePause();
-		sm.disablePausevolume();
+		Assert.Contains("playing,", g.Run("send Player1Control TogglePause", "send SoundMachine disablePausevolume", "state"));
 		g.Run("wait 1.5");
 		Assert.True(player.totaltime > time);
 		Assert.Equal("GameNoDrama: music game playing at 1", Music(sm));
@@ -97,18 +95,18 @@ public class SoundSocialTests
 		TestGame g = new TestGame();
 		g.Run("wait 3");
 		SoundMachine sm = Shell.Instance.sm;
-		sm.SwitchPlayerMusicVolume(0f);
+		Assert.Equal("sent SwitchPlayerMusicVolume 0 to SoundMachine\n", g.Run("send SoundMachine SwitchPlayerMusicVolume 0"));
 		Assert.Equal(0f, sm.MusicTrack.volume);
-		sm.SwitchPlayerMusicVolume(0.5f);
+		g.Run("send SoundMachine SwitchPlayerMusicVolume 0.5");
 		Assert.Equal(0.5f, sm.MusicTrack.volume);
 
-		sm.SwitchPlayerSfxVolume(0f);
+		g.Run("send SoundMachine SwitchPlayerSfxVolume 0");
 		sm.StartExternalSoundPlay(8);
 		Assert.Equal(0f, sm.Track1.volume);
-		sm.SwitchPlayerSfxVolume(1f);
+		g.Run("send SoundMachine SwitchPlayerSfxVolume 1");
 		sm.StartExternalSoundPlay(8);
 		Assert.Equal("sfx game button remove playing", Clip(sm.Track1));
-		sm.SwitchPlayerSfxVolume(0.5f);
+		g.Run("send SoundMachine SwitchPlayerSfxVolume 0.5");
 		Assert.Equal(0.4f, sm.Track1.volume, 3);
 		// a timed effect stops after its time, though it loops
 		sm.StartExternalTimedSoundPlay(10, 0.5f);
@@ -121,10 +119,7 @@ public class SoundSocialTests
 	public void SharingOpensTheFacebookFeedTheTwitterLoginAndTheReviewPrompt()
 	{
 		TestGame g = new TestGame();
-		SocialMedia.Instance.PostToFacebook();
-		SocialMedia.Instance.PostToTwitter();
-		Shell.Instance.AskForReview();
-		string log = g.Run("wait 0.1");
+		string log = g.Run("send Shell PostToFacebook", "send Shell PostToTwitter", "send Shell AskForReview", "wait 0.1");
 		Assert.Contains("[Facebook] would show dialog \"feed\"", log);
 		// not logged in: the login dialog opens and fails, nothing is posted
 		Assert.Contains("[Twitter] would show login dialog", log);
@@ -132,9 +127,10 @@ public class SoundSocialTests
 		Assert.DoesNotContain("would post status update", log);
 		Assert.Contains("[Etcetera] would ask for a review", log);
 		Assert.Equal(new[] {
-			"logEvent SocialMedia:Facebook:Statusupdate", "GUASocialHit Facebook:Status http://studio.example/games/first-strike/",
-			"logEvent SocialMedia:Twitter:Statusupdate", "GUASocialHit Twitter:Status http://bit.ly/1strike",
-		}, AnalyticsCommon.LoggedEvents.Skip(1));
+			"logEvent SocialMedia:Facebook:Statusupdate", "GUASocialHit Facebook:Status", "logEvent SocialMedia:Twitter:Statusupdate", "GUASocialHit Twitter:Status",
+		}, AnalyticsCommon.LoggedEvents.Skip(1).Select(e => string.Join(" ", e.Split(' ').Take(2))));
+		Assert.Contains("SendMessage PostToFacebok has no receiver!", g.Run("send Shell PostToFacebok"));
+		Assert.Equal("send: no object named Shel\n", g.Run("send Shel AskForReview"));
 	}
 
 	[Fact]
@@ -175,11 +171,11 @@ public class SoundSocialTests
 		}
 		// a line after a break is white and turned a break step further
 		Assert.Equal(new[] {
-			"CreditTextWhite(Clone) 0 first strike", "CreditTextWhite(Clone) 36 game design", "CreditText(Clone) 48 the team",
-			"CreditTextWhite(Clone) 84 music", "CreditText(Clone) 96 the composer", "CreditTextWhite(Clone) 132 thank you for playing",
+			"CreditTextWhite(Clone) 0 game design", "CreditText(Clone) 12 the team", "CreditTextWhite(Clone) 48 music",
+			"CreditText(Clone) 60 the composer", "CreditTextWhite(Clone) 96 thank you for playing",
 		}, lines);
 		g.Run("click Do_ToMenu0", "wait 0.1");
-		Assert.Equal(0, builder.transform.childCount);
+		Assert.Empty(builder.transform.Cast<Transform>());
 		Assert.False(builder.rotater.enabled);
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using AI;
 
 /// <summary>
 /// A game started as the example starts it, in a fresh save folder, driven with the example's commands.
@@ -10,11 +11,21 @@ public sealed class TestGame
 	public readonly Game Game;
 	public readonly string SaveDir;
 
-	public TestGame(string saveDir = null)
+	public TestGame(string saveDir = null, bool atLoader = false)
 	{
 		SaveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		UnityEngine.Random.seed = 1;
-		Game = Game.Start(SaveDir);
+		ResetGameStatics();
+		Game = Game.Start(SaveDir, atLoader);
+	}
+
+	// A new process starts the game's own singletons afresh; tests start several games in one.
+	static void ResetGameStatics()
+	{
+		Alliance.Clean();
+		DecisionMap.Instance.Reset(false);
+		RocketMap.Instance.Clean();
+		EvdarelCommon.AnalyticsCommon.LoggedEvents.Clear();
 	}
 
 	/// <summary>Runs the commands in turn and returns all they printed.</summary>

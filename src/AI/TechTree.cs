@@ -102,9 +102,9 @@ namespace AI
 		{
 			if (techTreeStart != null)
 			{
-				for (int i = 0; i < NUM_BRANCHES && i < techTreeStart.Length; i++)
+				for (int i = 0; i < NUM_BRANCHES; i++)
 				{
-					_levels[i] = Math.Max(0, Math.Min(MAX_LEVEL, techTreeStart[i]));
+					_levels[i] = techTreeStart[i];
 				}
 			}
 
@@ -121,10 +121,6 @@ namespace AI
 		#region research
 		public static Branches GetBranchEnumByInt(int i)
 		{
-			if (i < 0 || i >= NUM_BRANCHES)
-			{
-				throw new ArgumentOutOfRangeException("i", i, "a tech tree branch is 0 to 3");
-			}
 			return (Branches)i;
 		}
 

@@ -1,10 +1,9 @@
 /*
  * Stand-in for FingerGestures: the swipe direction enum, the swipe gesture (carries its direction) and
  * the swipe recognizer component. The stand-in does not read input itself: the host recognises a swipe
- * and calls SwipeRecognizer.Recognize, which, like FingerGestures, sends (as SendMessage) "OnSwipe" with the gesture to
- * the recognizer's target GameObject while the recognizer is enabled.
+ * and calls SwipeRecognizer.Recognize, which, like FingerGestures, sends "OnSwipe" with the gesture to the recognizer's
+ * target GameObject (GameObject.SendMessage) while the recognizer is enabled.
  */
-using System.Reflection;
 using UnityEngine;
 
 public class FingerGestures
@@ -25,10 +24,6 @@ public class FingerGestures
 
 public class SwipeGesture
 {
-	public SwipeGesture()
-	{
-	}
-
 	public SwipeGesture(FingerGestures.SwipeDirection direction)
 	{
 		Direction = direction;
@@ -55,26 +50,7 @@ public class SwipeRecognizer : MonoBehaviour
 		}
 		var gesture = new SwipeGesture(direction);
 		GameObject target = EventMessageTarget != null ? EventMessageTarget : gameObject;
-		SendToObject(target, EventMessageName, gesture);
+		target.SendMessage(EventMessageName, gesture, SendMessageOptions.DontRequireReceiver);
 		return gesture;
-	}
-
-	// As Unity's SendMessage(name, arg, DontRequireReceiver): every behaviour on the object (not its children)
-	// with a method of that name taking the gesture, private ones too.
-	static void SendToObject(GameObject target, string methodName, SwipeGesture gesture)
-	{
-		if (target == null || !target.activeInHierarchy) {
-			return;
-		}
-		foreach (MonoBehaviour mb in target.GetComponentsInChildren<MonoBehaviour>()) {
-			if ((object)mb.gameObject != (object)target) {
-				continue;
-			}
-			MethodInfo m = mb.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-				null, new[] { typeof(SwipeGesture) }, null);
-			if (m != null) {
-				m.Invoke(mb, new object[] { gesture });
-			}
-		}
 	}
 }

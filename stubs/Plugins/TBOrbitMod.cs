@@ -16,12 +16,6 @@ public class TBOrbitMod : MonoBehaviour
 	Vector3 appliedOffset;
 	Vector3 positionWithOffset;
 
-	/// <summary>True from Shake() until the shake has decayed.</summary>
-	public bool IsShaking
-	{
-		get { return shakeTimeLeft > 0f; }
-	}
-
 	/// <summary>Starts (or restarts) a shake of shakeDuration seconds.</summary>
 	public void Shake()
 	{

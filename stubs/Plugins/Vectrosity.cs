@@ -41,11 +41,6 @@ namespace Vectrosity
 		public bool drawn3D;
 		public bool drawing3DAuto;
 
-		public VectorLine(string lineName, Vector2[] linePoints, Color color, Material lineMaterial, float width)
-			: this(lineName, linePoints, color, lineMaterial, width, LineType.Discrete, Joins.None)
-		{
-		}
-
 		public VectorLine(string lineName, Vector2[] linePoints, Color color, Material lineMaterial, float width, LineType lineType, Joins joins)
 		{
 			Init(lineName, color, lineMaterial, width, lineType, joins);

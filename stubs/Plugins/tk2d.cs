@@ -2,7 +2,7 @@
  * Stand-in for 2D Toolkit (tk2d): sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite), text meshes
  * (tk2dTextMesh), UI items (tk2dUIItem) and the sprite collection type (tk2dSpriteCollectionData).
  * Nothing is drawn. Sprites keep their sprite id; ids come from a collection that hands out one id per
- * sprite name (an unknown name gets the next id), so the shown sprite can be read back by name.
+ * sprite name (an unknown name gets the next id).
  */
 using System;
 using System.Collections.Generic;
@@ -30,14 +30,6 @@ public class tk2dSpriteCollectionData
 				namesById.Add(name);
 			}
 			return id;
-		}
-	}
-
-	/// <summary>The name registered for an id, or null for id 0 and unknown ids.</summary>
-	public string GetSpriteName(int id)
-	{
-		lock (idsByName) {
-			return id >= 0 && id < namesById.Count ? namesById[id] : null;
 		}
 	}
 }
@@ -74,12 +66,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	public void SetSprite(int newSpriteId)
 	{
 		spriteId = newSpriteId;
-	}
-
-	/// <summary>Stand-in only: the name of the sprite shown (null while it shows the scene's initial one).</summary>
-	public string CurrentSpriteName
-	{
-		get { return Collection.GetSpriteName(spriteId); }
 	}
 }
 

@@ -24,7 +24,6 @@ namespace UnityEngine
 		}
 
 		public string name { get; private set; }
-		public AnimationClip clip { get { return m_Clip; } }
 		public float length { get { return (object)m_Clip == null ? 0f : m_Clip.length; } }
 		public float time { get; set; }
 

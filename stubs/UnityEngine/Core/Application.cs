@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine: Application, Debug, Resources, iPhone (values and loaders come from the Host).
+// Stand-in for Unity's engine: Application, Debug, Resources, iPhone (values and loaders come from the Host;
+// internetReachability from this machine's network state).
 using System;
 
 namespace UnityEngine
@@ -9,7 +10,15 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Host.PersistentDataPath; } }
 		public static string streamingAssetsPath { get { return Host.StreamingAssetsPath; } }
 
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		/// <summary>From this machine's network state: a usable network interface counts as the local area network.</summary>
+		public static NetworkReachability internetReachability
+		{
+			get
+			{
+				return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()
+					? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+			}
+		}
 
 		/// <summary>At the end of this frame: scene objects not marked DontDestroyOnLoad go, then the host's loader runs.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return m_GameObject.GetComponent<Renderer>(); } }
 		public Collider collider { get { return m_GameObject.GetComponent<Collider>(); } }
 
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(); }
@@ -54,8 +53,6 @@ namespace UnityEngine
 		internal Engine.Messages m_Messages;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, 0f, false); }
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{

@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine: GameObject (components, activation, Find by name/path/tag).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -156,6 +157,32 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+
+		/// <summary>
+		/// As Unity's: calls the method of that name, private ones too, on every behaviour of this object
+		/// (not its children) that has it, with the value or, for a method without parameters, without.
+		/// An inactive object gets no message. With RequireReceiver, no receiver is logged as an error.
+		/// </summary>
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			foreach (Component c in activeInHierarchy ? m_Components.ToArray() : new Component[0])
+			{
+				if (!(c is MonoBehaviour) || c.m_Destroyed) continue;
+				foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					ParameterInfo[] ps = m.GetParameters();
+					if (m.Name != methodName || ps.Length > 1 || (ps.Length == 1 && !ps[0].ParameterType.IsInstanceOfType(value))) continue;
+					m.Invoke(c, ps.Length == 0 ? null : new[] { value });
+					received = true;
+					break;
+				}
+			}
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 
@@ -204,5 +231,11 @@ namespace UnityEngine
 				if (go.m_Tag == tag && go.IsRunning) list.Add(go);
 			return list.ToArray();
 		}
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver,
+		DontRequireReceiver
 	}
 }

@@ -39,8 +39,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static string GetString(string key) { return GetString(key, ""); }
-
 		public static string GetString(string key, string defaultValue)
 		{
 			object v;

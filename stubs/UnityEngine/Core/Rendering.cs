@@ -68,12 +68,6 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
 
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			return m_Floats.TryGetValue(propertyName, out f) ? f : 0f;
-		}
-
 		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
 
 		public Texture GetTexture(string propertyName)
@@ -123,9 +117,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		internal bool m_Playing = true;   // plays on awake
-		public bool isPlaying { get { return m_Playing; } }
-		public void Stop() { m_Playing = false; }
+		public void Stop() { }
 	}
 
 	public class TextMesh : Component

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public struct Quaternion
 	{
-		public const float kEpsilon = 1E-06f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -24,14 +22,6 @@ namespace UnityEngine
 		}
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-		public void Set(float new_x, float new_y, float new_z, float new_w)
-		{
-			x = new_x;
-			y = new_y;
-			z = new_z;
-			w = new_w;
-		}
 
 		public static float Dot(Quaternion a, Quaternion b)
 		{
@@ -131,11 +121,6 @@ namespace UnityEngine
 			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
 			return FromBasis(r, u, f);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
 		}
 
 		/// <summary>Rotation that turns fromDirection onto toDirection.</summary>
@@ -249,13 +234,6 @@ namespace UnityEngine
 			return Normalized(new Quaternion(
 				from.x + (b.x - from.x) * t, from.y + (b.y - from.y) * t,
 				from.z + (b.z - from.z) * t, from.w + (b.w - from.w) * t));
-		}
-
-		/// <summary>Angle in degrees between two rotations.</summary>
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-			return (float)(Math.Acos(d) * 2.0 * (180.0 / Math.PI));
 		}
 
 		static Quaternion Normalized(Quaternion q)

@@ -27,14 +27,6 @@ namespace UnityEngine
 			set { m_Aspect = value; m_AspectSet = true; }
 		}
 
-		public void ResetAspect()
-		{
-			m_AspectSet = false;
-		}
-
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-
 		public static Camera main
 		{
 			get

@@ -61,8 +61,7 @@ namespace UnityEngine
 			if (t < 0.0 || t > maxDistance)
 				return false;
 			Vector3 point = ray.origin + d * (float)t;
-			Vector3 normal = (point - c).normalized;
-			hitInfo = new RaycastHit(point, normal, (float)t, this, TextureCoordAt(point));
+			hitInfo = new RaycastHit(point, (float)t, this, TextureCoordAt(point));
 			return true;
 		}
 	}

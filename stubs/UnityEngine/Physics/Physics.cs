@@ -18,27 +18,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
-
-		// ---- origin + direction, no hit info
-
-		public static bool Raycast(Vector3 origin, Vector3 direction)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, out hit, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, out hit, distance, layerMask);
-		}
 
 		// ---- origin + direction, with hit info
 
@@ -57,36 +36,11 @@ namespace UnityEngine
 			return Cast(origin, direction, out hitInfo, distance, layerMask);
 		}
 
-		// ---- ray, no hit info
-
-		public static bool Raycast(Ray ray)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, out hit, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, float distance)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, out hit, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, float distance, int layerMask)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, out hit, distance, layerMask);
-		}
-
 		// ---- ray, with hit info
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			return Cast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Cast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)

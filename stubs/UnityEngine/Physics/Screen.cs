@@ -1,5 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine.Screen): the screen size in pixels, 960 x 640 unless the
-// host changes it with Screen.SetResolution.
+// Stand-in for Unity's engine (UnityEngine.Screen): the screen size in pixels, 960 x 640.
 using System;
 
 namespace UnityEngine
@@ -17,13 +16,6 @@ namespace UnityEngine
 		public static int height
 		{
 			get { return s_Height; }
-		}
-
-		/// <summary>Sets the screen size (takes effect at once in the stand-in).</summary>
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			s_Width = width;
-			s_Height = height;
 		}
 	}
 }

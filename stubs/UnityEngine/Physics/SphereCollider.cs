@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine.SphereCollider): a sphere of `radius` around the local
-// point `center`, its world radius scaled by the largest absolute component of transform.lossyScale.
+// Stand-in for Unity's engine (UnityEngine.SphereCollider): a sphere of `radius` around
+// transform.position, its world radius scaled by the largest absolute component of transform.lossyScale.
 // As in Unity, a hit on it has textureCoord (0, 0).
 using System;
 
@@ -7,14 +7,7 @@ namespace UnityEngine
 {
 	public class SphereCollider : Collider
 	{
-		Vector3 m_Center = Vector3.zero;
 		float m_Radius = 0.5f;
-
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
 
 		public float radius
 		{
@@ -24,7 +17,7 @@ namespace UnityEngine
 
 		internal override bool GetWorldSphere(out Vector3 worldCenter, out float worldRadius)
 		{
-			worldCenter = transform.TransformPoint(m_Center);
+			worldCenter = transform.position;
 			worldRadius = ScaledRadius(m_Radius);
 			return true;
 		}
