@@ -289,11 +289,12 @@ public class AIGame : MonoBehaviour
         }
         else
         {
-            userInteractionInterval.Sort();
+            // Sorted as a copy: the history keeps its order, so the oldest interval is dropped.
+            List<float> sorted = userInteractionInterval.OrderBy(v => v).ToList();
             // For 5 values the two indices are both 2, which gives the middle value. For 4 they
             // are 2 and 1, which averages the two middle values.
-            _userInteractionMedian = userInteractionInterval.ElementAt(count / 2) +
-                userInteractionInterval.ElementAt((count - 1) / 2);
+            _userInteractionMedian = sorted.ElementAt(count / 2) +
+                sorted.ElementAt((count - 1) / 2);
             _userInteractionMedian /= 2f;
         }
     }

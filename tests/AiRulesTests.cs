@@ -153,6 +153,23 @@ public class AiRulesTests
 	}
 
 	[Fact]
+	public void EnemyChosenWithoutFocusOffersNoDestroyedNationItsAllianceStillLists()
+	{
+		Start(new int[4]);
+		Subcommandante we = TestGame.Find<AIWrapper>("AI_WesternEurope").SC;
+		Nation usa2 = TestGame.Nation("USA_2");
+		foreach (Nation n in AIGame.Instance.AllNations) {
+			if (n != usa2 && n.currentAllianceName != Alliance.Name.WesternEurope) {
+				n.currentstate = Nation.State.destroyed;
+			}
+		}
+		for (int i = 0; i < 30; i++) {
+			Nation target = DecisionMap.Instance.GetEnemyNationToAttack(we, Alliance.Name.neutral);
+			Assert.True(target == null || target == usa2);
+		}
+	}
+
+	[Fact]
 	public void TitForTatOwesRetaliationServesItParolesAndForgives()
 	{
 		new TestGame();

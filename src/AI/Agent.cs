@@ -144,7 +144,7 @@ namespace AI
 
 			if(nation != null) {
 
-				if(superWeaponToBuild != TechTreeSuperWeapon.WeaponTypes.NONE && rnd.NextDouble() > AISettings.AI_BUILD_SUPERWEAPON_PROBABILITY ) {
+				if(superWeaponToBuild != TechTreeSuperWeapon.WeaponTypes.NONE && rnd.NextDouble() < AISettings.AI_BUILD_SUPERWEAPON_PROBABILITY ) {
 					DME.Alliance.SuperWeaponManager.BuildSuperWeapon();
 					superWeaponToBuild = TechTreeSuperWeapon.WeaponTypes.NONE;
 				} else if (DME.NumRocketsOfType[0] < Mathf.Floor(DME.NumNations * 0.5f)) {

@@ -31,6 +31,10 @@ namespace AI
 
         public void Reset()
         {
+            foreach (Nation n in _nations)
+            {
+                n.NationUpdateEvent -= OnNationUpdate;
+            }
             _nations = new List<Nation>();
             
             foreach (Nation n in AIGame.Instance.AllNations)

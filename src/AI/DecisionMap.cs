@@ -128,8 +128,8 @@ namespace AI
 		/// With a focus alliance other than neutral, this returns a random non-destroyed nation of
 		/// the first enemy AI in that alliance. If no such AI exists, it falls back to the neutral
 		/// path. Otherwise a weighted draw picks one of nine ranking rules to choose an enemy
-		/// opponent, and a random nation of its alliance is returned. The result is null when no
-		/// enemy is found or the enemy has no nations.
+		/// opponent, and a random non-destroyed nation of its alliance is returned. The result is null
+		/// when no enemy is found or the enemy has no such nations.
 		/// </summary>
 		public Nation GetEnemyNationToAttack(Agent agent, Alliance.Name focusOn)
 		{
@@ -243,7 +243,7 @@ namespace AI
 
 					if (nationsToAttack.Count > 0)
 					{
-						Nation nationToAttack = nationsToAttack.FirstOrDefault();
+						Nation nationToAttack = nationsToAttack.Where(n => n.currentstate != Nation.State.destroyed).FirstOrDefault();
 
 
 						return nationToAttack;

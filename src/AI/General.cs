@@ -83,9 +83,9 @@ namespace AI
                     {
                         if (n.currentstate == Nation.State.active)
                         {
-                            distance = (nationToAttack.Position - n.Position).sqrMagnitude;
                             if (nationToAttack.Position.sqrMagnitude < 2)   // nationToAttack seems to have no position (error)
                                 nationToAttack.Position = new Vector3(1, 0, 1);
+                            distance = (nationToAttack.Position - n.Position).sqrMagnitude;
 
                             // distance > ArmTechLimit^2 && HighestValidTech rocket is hightechR
 
@@ -193,6 +193,10 @@ namespace AI
                         }
 
                         decisionMap.ReportDraw(DecisionMap.DrawType.Defend, DME.Alliance.AllianceName, Alliance.Name.neutral);
+                    }
+                    else
+                    {
+                        OnCurrentActFailed();
                     }
                 }
                 else if (rnd.NextDouble() < .5f)

@@ -476,11 +476,12 @@ namespace AI
                     if (rnd.NextDouble() < 0.5)
                     {
                         Order strikeOrder = new Order(Order.OrderType.CounterStrike, Order.OrderPrio.High);
-                        if (rnd.NextDouble() < 0.333333f)
+                        double targetRoll = rnd.NextDouble();
+                        if (targetRoll < 0.333333f)
                         {
                             strikeOrder.FocusOn = attackingAlliance;
                         }
-                        else if (rnd.NextDouble() < 0.666666f)
+                        else if (targetRoll < 0.666666f)
                         {
                             strikeOrder.FocusOn = attackedAlliance;
                         }
