@@ -38,6 +38,7 @@ public class FirstStrikeController : HUDButton {
 
 		UpdateButtonState();
 
+		ai.DME.MinRocketsForFSUpdateEvent -= this.OnMinRocketsForFSUpdate;
 		ai.DME.MinRocketsForFSUpdateEvent += this.OnMinRocketsForFSUpdate;
 	}
 

@@ -27,6 +27,7 @@ public class HighlightController : HUDButton {
 		
 		UpdateButtonState();
 		
+		ai.TechTree.HighlightingUpdateEvent -= this.OnHighlightingUpdate;
 		ai.TechTree.HighlightingUpdateEvent += this.OnHighlightingUpdate;
 	}
 	

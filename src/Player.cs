@@ -420,6 +420,11 @@ public class Player : MonoBehaviour
                                 supersphere.enabled = false;
                                 superanimation.Play("nothing4");
                                 superanimation["nothing4"].speed = 1.5f / Time.timeScale;
+                                if (selectednation)
+                                {
+                                    selectednation.DeselectWithNeighbors();
+                                    selectednation.DestroyRings();
+                                }
                                 selectednation = null;
                                 radialscript.DisableMenu();
                                 selectedcommand = Command.none;
@@ -491,37 +496,36 @@ public class Player : MonoBehaviour
                                     }
 
                                 }
-
-                                if (expandable)
-                                {
-                                    selectednation.ExpandTo(null, secondnation);
-                                    selectednation.DeselectWithNeighbors();
-                                    selectedcommand = Command.none;
-                                    Shell.Instance.Menuswitcher.DisableFastPlay();
-                                    Time.timeScale = 1f;
-									Time.fixedDeltaTime = Time.timeScale*0.02f;
-                                    radialscript.DisableMenu();
-
-                                    if (aiGame.GameCommandMode != AIGame.Mode.Standard)
-                                    {
-                                        aiGame.ChangeToStandardMode();
-                                    }
-
-                                    if(UserInteractionEvent != null)
-                                    {
-										UserInteractionEventArgs args = new UserInteractionEventArgs();
-										args.UserCommand = selectedcommand;
-										UserInteractionEvent(this, args);
-                                    }
-                                }
-                                else
-                                {
-                                    selectednation.DeselectWithNeighbors();
-                                    radialscript.DisableMenu();
-                                }
-                                expandable = false;
-
                             }
+
+                            if (expandable)
+                            {
+                                selectednation.ExpandTo(null, secondnation);
+                                selectednation.DeselectWithNeighbors();
+                                selectedcommand = Command.none;
+                                Shell.Instance.Menuswitcher.DisableFastPlay();
+                                Time.timeScale = 1f;
+								Time.fixedDeltaTime = Time.timeScale*0.02f;
+                                radialscript.DisableMenu();
+
+                                if (aiGame.GameCommandMode != AIGame.Mode.Standard)
+                                {
+                                    aiGame.ChangeToStandardMode();
+                                }
+
+                                if(UserInteractionEvent != null)
+                                {
+									UserInteractionEventArgs args = new UserInteractionEventArgs();
+									args.UserCommand = selectedcommand;
+									UserInteractionEvent(this, args);
+                                }
+                            }
+                            else
+                            {
+                                selectednation.DeselectWithNeighbors();
+                                radialscript.DisableMenu();
+                            }
+                            expandable = false;
                             selectedcommand = Command.none;
                             Shell.Instance.Menuswitcher.DisableFastPlay();
                             Time.timeScale = 1f;
@@ -754,7 +758,7 @@ public class Player : MonoBehaviour
                 selectednation.DeselectWithNeighbors();
                 selectednation = null;
             }
-            else if (targetnation.currentAllianceName == playeralliance)
+            else if (targetnation.currentAllianceName == playeralliance && targetnation.currentstate == Nation.State.active)
             {
                 selectednation.DeselectWithNeighbors();
                 selectednation = null;

@@ -1,8 +1,8 @@
 /*
  * A scene component that stays alive across scene loads and exposes itself through a static
  * Instance assigned in Awake. It declares user events and converts between DateTime and Unix
- * seconds. Instance stays null until some scene object has run Awake, and a later instance
- * replaces the reference.
+ * seconds. Instance stays null until some scene object has run Awake; a later instance removes
+ * itself while the first one lives.
  */
 using System;
 using System.Runtime.Remoting;
@@ -54,6 +54,11 @@ public class ServerManager : MonoBehaviour
   public event EventHandler UserCreationFailed;
   
   private void Awake() {
+    // The scene loaded again brings a second manager: the one kept alive stays.
+    if (_instance != null && _instance != this) {
+      Destroy(this);
+      return;
+    }
     _instance = this;
 
     // Applied to the component, this keeps the whole GameObject across scene loads.

@@ -187,7 +187,7 @@ public sealed class Shell : MonoBehaviour
         string message = "Please rate First Strike Game in the AppStore. Thank you!";
 
         string iTunesUrl = "YOUR_APP_STORE_ID";
-        EtceteraBinding.askForReview(5, 72f, title, message, "APPID");
+        EtceteraBinding.askForReview(5, 72f, title, message, iTunesUrl);
     }
 
     /// <summary>

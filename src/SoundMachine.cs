@@ -218,7 +218,7 @@ public class SoundMachine : MonoBehaviour
 					break;
 			case MusicStates.ToUndramaTransition:
 					StartCoroutine(ToUnDramaBridge());
-					musicState=MusicStates.GameNoDrama;
+					musicState=MusicStates.ToUndramaTransition;
 					break;
 			case MusicStates.GameDrama:
 					StartCoroutine(ToDrama());
@@ -456,10 +456,13 @@ public class SoundMachine : MonoBehaviour
 	public void SwitchPlayerSfxVolume(float newvolume)
 	{	
 		float oldvolume = playersfxvolumeadjust;
-		Track1.volume = (Track1.volume/oldvolume)*newvolume;
-		Track2.volume = (Track2.volume/oldvolume)*newvolume;
-		Track3.volume = (Track3.volume/oldvolume)*newvolume;
-		Track4.volume = (Track4.volume/oldvolume)*newvolume;
+		if (oldvolume > 0)
+		{//from zero no share is left to scale: the tracks keep their volume, the next effect takes the new one
+			Track1.volume = (Track1.volume/oldvolume)*newvolume;
+			Track2.volume = (Track2.volume/oldvolume)*newvolume;
+			Track3.volume = (Track3.volume/oldvolume)*newvolume;
+			Track4.volume = (Track4.volume/oldvolume)*newvolume;
+		}
 		
 		playersfxvolumeadjust=newvolume;
 	}

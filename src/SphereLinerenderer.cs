@@ -25,7 +25,7 @@ public class SphereLinerenderer : MonoBehaviour {
 		{
 			float y = radius * Mathf.Cos(theta);
 			float x = radius * Mathf.Sin(theta);
-			Vector3 pos = new Vector3(x+startposition.x, y+startposition.y, startposition.z);
+			Vector3 pos = new Vector3(x, y, 0f);
 			lineRenderer.SetPosition(i, transform.TransformPoint(pos));
 			i++;
 			yield return new WaitForSeconds(frametime*Time.timeScale);

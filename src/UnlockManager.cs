@@ -94,9 +94,9 @@ public class UnlockManager : MonoBehaviour
         unlockedIran = wonIP > 1;
 
         var NrOfGames = this.NrOfGames();
-        played10games = NrOfGames > 10;
-        played20games = NrOfGames > 20;
-        played50games = NrOfGames > 50;
+        played10games = NrOfGames >= 10;
+        played20games = NrOfGames >= 20;
+        played50games = NrOfGames >= 50;
 
         unlockedAllCountries = unlockedRussia && unlockedIndia && unlockedIsrael && unlockedBrazil && unlockedSA && unlockedAustralia && unlockedChina && unlockedIran;
 

@@ -20,7 +20,9 @@ public class getmyprogressbar : MonoBehaviour
 		{
 			if(allnations[i] != null)
 			{
-				allnations[i].buildprogress = allnations[i].transform.Find("Progressbar").GetComponent<Progressbar>();
+				// a bar this has already renamed is found by its new name
+				Transform bar = allnations[i].transform.Find("Progressbar") ?? allnations[i].transform.Find("PGB_" + allnations[i].gameObject.name);
+				allnations[i].buildprogress = bar.GetComponent<Progressbar>();
 				allnations[i].buildprogress.gameObject.name = "PGB_" + allnations[i].gameObject.name;
 			}
 		}

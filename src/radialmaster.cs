@@ -77,7 +77,9 @@ public class radialmaster : MonoBehaviour {
 		bool anychanging=false;
 			for(int i=0;i<thebuttons.Length;i++){
 			if(animatebutton[i]==true){
+			if(Time.timeScale>0f){
 			timedurations[i]-=Time.deltaTime/Time.timeScale;
+			}
 			anychanging=true;
 			
 			float valuetoset1 = Easingfunctions.QuadEaseInOut(totaltimes[i]-timedurations[i], startpositions[i].x, targetpositions[i].x-startpositions[i].x, totaltimes[i]);
@@ -375,7 +377,7 @@ public class radialmaster : MonoBehaviour {
 	buttoncolliders[i].enabled=false;
 	}
 	
-	for(int i=0;i>bottomrings.Length;i++){
+	for(int i=0;i<bottomrings.Length;i++){
 	bottomrings[i].color = new Color(bottomrings[i].color.r, bottomrings[i].color.g, bottomrings[i].color.b, 0);	
 	bottomrings[i].renderer.enabled=true;
 	}
@@ -482,7 +484,7 @@ public class radialmaster : MonoBehaviour {
 	MoveToPosition(i,targetpositions[i],0.1f+0.03f*i);
 	}
 	
-	for(int i=0;i>bottomrings.Length;i++){
+	for(int i=0;i<bottomrings.Length;i++){
 	bottomrings[i].renderer.enabled=false;
 	}
 	

@@ -27,7 +27,7 @@ public class ringadjuster : MonoBehaviour {
 	circles[i].lineMat=orangematerial;
 	}
 	else{
-	circles[i].lineMat=orangematerial;	
+	circles[i].lineMat=bluematerial;	
 	}
 	}
 	

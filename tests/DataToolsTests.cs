@@ -138,7 +138,9 @@ public class DataToolsTests
 		TestGame g = new TestGame();
 		GameObject tools = new GameObject("EditorTools");
 		tools.SetActive(false);   // each runs once, by hand
-		tools.AddComponent<getmyprogressbar>().Update();
+		getmyprogressbar bars = tools.AddComponent<getmyprogressbar>();
+		bars.Update();
+		bars.Update();   // a second run finds the bars it has renamed
 		Assert.Equal("PGB_USA_1", TestGame.Nation("USA_1").buildprogress.name);
 
 		// nations whose meshes share a vertex are neighbours
@@ -207,6 +209,8 @@ public class DataToolsTests
 		go.AddComponent<vectorlinks>().DrawTheLine(new[] { Vector3.zero, Vector3.one });
 		sphere.StartCoroutine(sphere.DrawTheCircle());
 		Assert.DoesNotMatch("Error|Exception", g.Run("wait 3"));
+		LineRenderer drawn = go.GetComponent<LineRenderer>();
+		Assert.All((Vector3[])Field(drawn, "m_Positions").GetValue(drawn), p => Assert.Equal(sphere.radius, (p - go.transform.position).magnitude, 3));
 
 		go.SetActive(false);
 		Assert.Null(Line(cross, "myLine1"));
@@ -223,6 +227,7 @@ public class DataToolsTests
 		ringadjuster rings = UnityEngine.Object.FindObjectOfType<ringadjuster>();
 		Assert.True(rings.circles[0].enabled && rings.shadows[0].activeSelf);
 		Assert.False(rings.circles[1].enabled);
+		Assert.Same(rings.bluematerial, rings.circles[0].lineMat);   // a regular attack's rings
 		Assert.True(Vector3.Dot(rings.transform.forward, -rings.transform.position.normalized) > 0.999f);
 		Assert.All(Line(rings.circles[0]).points3, p => Assert.Equal(AISettings.REACH_CRUISE, (p - rings.transform.position).magnitude, 2));
 	}

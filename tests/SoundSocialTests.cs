@@ -48,6 +48,12 @@ public class SoundSocialTests
 		Assert.Equal("sfx rocket launch playing", Clip(sm.Track4));
 		Play(g, 23f);
 		Assert.Equal("GameNoDrama: music game playing at 1", Music(sm));
+		// the drama called off while it is still coming: the game's music comes back after the bridge
+		Shell.Instance.Menuswitcher.AskMenuswitcherForDrama();
+		sm.RequestStateMachineChange(SoundMachine.MusicStates.ToUndramaTransition);
+		Assert.Equal(SoundMachine.MusicStates.ToUndramaTransition, sm.musicState);
+		Play(g, 25f);
+		Assert.Equal("GameNoDrama: music game playing at 1", Music(sm));
 
 		Play(g, 25f);   // longer than the end screen's music
 		GameOver.Instance.PlayerLost();

@@ -71,5 +71,13 @@ public class StartTests
 		Assert.Contains("selected USA_1", state);
 		Assert.Contains("PressRocket1_", state);
 		Assert.Contains("PressExpand_", state);
+
+		// opened while time stands still, the menu waits, and comes out once time runs again
+		TestGame.Find<Player>("Player1Control").tutorialsaredone = true;
+		g.Run("tap USA_1", "wait 0.3", "tap USA_1");
+		Time.timeScale = 0f;
+		Host.Step(10);
+		Time.timeScale = 0.25f;
+		Assert.Contains("radial menu: open at USA_1 [PressAttack_ PressExpand_", g.Run("wait 0.3", "state"));
 	}
 }
