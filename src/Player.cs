@@ -498,34 +498,35 @@ public class Player : MonoBehaviour
                                 }
                             }
 
-                            if (expandable)
-                            {
-                                selectednation.ExpandTo(null, secondnation);
-                                selectednation.DeselectWithNeighbors();
-                                selectedcommand = Command.none;
-                                Shell.Instance.Menuswitcher.DisableFastPlay();
-                                Time.timeScale = 1f;
-								Time.fixedDeltaTime = Time.timeScale*0.02f;
-                                radialscript.DisableMenu();
-
-                                if (aiGame.GameCommandMode != AIGame.Mode.Standard)
+                                if (expandable)
                                 {
-                                    aiGame.ChangeToStandardMode();
-                                }
+                                    selectednation.ExpandTo(null, secondnation);
+                                    selectednation.DeselectWithNeighbors();
+                                    selectedcommand = Command.none;
+                                    Shell.Instance.Menuswitcher.DisableFastPlay();
+                                    Time.timeScale = 1f;
+									Time.fixedDeltaTime = Time.timeScale*0.02f;
+                                    radialscript.DisableMenu();
 
-                                if(UserInteractionEvent != null)
-                                {
-									UserInteractionEventArgs args = new UserInteractionEventArgs();
-									args.UserCommand = selectedcommand;
-									UserInteractionEvent(this, args);
+                                    if (aiGame.GameCommandMode != AIGame.Mode.Standard)
+                                    {
+                                        aiGame.ChangeToStandardMode();
+                                    }
+
+                                    if(UserInteractionEvent != null)
+                                    {
+										UserInteractionEventArgs args = new UserInteractionEventArgs();
+										args.UserCommand = selectedcommand;
+										UserInteractionEvent(this, args);
+                                    }
                                 }
-                            }
-                            else
-                            {
-                                selectednation.DeselectWithNeighbors();
-                                radialscript.DisableMenu();
-                            }
-                            expandable = false;
+                                else
+                                {
+                                    selectednation.DeselectWithNeighbors();
+                                    radialscript.DisableMenu();
+                                }
+                                expandable = false;
+
                             selectedcommand = Command.none;
                             Shell.Instance.Menuswitcher.DisableFastPlay();
                             Time.timeScale = 1f;
