@@ -625,7 +625,7 @@ public class Menuswitcher : MonoBehaviour
 			headline,
 			"time " + (seconds / 60) + ":" + (seconds % 60).ToString("00"),
 			"megatons " + player.totaldamage.ToString("0.0"),
-			"population lost " + cities.restpopulation
+			"population lost " + (cities.totalpopulation - cities.restpopulation)
 		};
 		string shown = string.Empty;
 		for (int i = 0; i < lines.Length; i++) {

@@ -145,7 +145,7 @@ public class NRocket : Weapon {
 		float time = 0;
 		while(time < delaytime){
 			yield return new WaitForEndOfFrame();
-			time+=(Time.deltaTime/Time.timeScale);
+			time+=(Time.timeScale > 0f ? Time.deltaTime/Time.timeScale : 0f);
 		}
 		GameObject sm = Object.Instantiate(startsmoke, transform.position, transform.rotation) as GameObject;
 		sm.transform.parent=introrock;

@@ -953,6 +953,13 @@ public class Nation : MonoBehaviour {
                 target.renderer.enabled = false;
             }
         }
+
+        GameObject[] bombers = GameObject.FindGameObjectsWithTag("air");
+        foreach (var go in bombers) {
+            GameObject target = go.transform.parent.Find("Target").gameObject;
+            target.collider.enabled = false;
+            target.renderer.enabled = false;
+        }
 	}
 	
 

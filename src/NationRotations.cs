@@ -30,7 +30,7 @@ public class NationRotations : MonoBehaviour {
     void LateUpdate() {
         if (rotating) {
             currentrot = Vector3.Lerp(startrot, targetrot, 1f/rotatetime * currotatetime);
-            currotatetime += Time.deltaTime / Time.timeScale;
+            currotatetime += Time.timeScale > 0f ? Time.deltaTime / Time.timeScale : 0f;
             Apply();
             if (currotatetime >= rotatetime) {
                 rotating = false;
@@ -41,7 +41,7 @@ public class NationRotations : MonoBehaviour {
             Apply();
         }
         if (idlerotate) {
-            currentrot = new Vector3(currentrot.x, currentrot.y += (Time.deltaTime*rotationspeed)/Time.timeScale, currentrot.z);
+            currentrot = new Vector3(currentrot.x, currentrot.y += Time.timeScale > 0f ? (Time.deltaTime*rotationspeed)/Time.timeScale : 0f, currentrot.z);
             Apply();
         }
     }

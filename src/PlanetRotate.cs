@@ -4,6 +4,6 @@ public class PlanetRotate : MonoBehaviour {
     public int speed = 1;
 
     void Update() {
-        transform.Rotate(transform.up*Time.deltaTime*speed);
+        transform.Rotate(Vector3.up*Time.deltaTime*speed);
     }
 }

@@ -54,7 +54,7 @@ public class Rocket_Intercept : Weapon {
 			}
 		}else if(!targetTransform)
 		{
-			Destroy(gameObject);
+			Destroy(gameObject.transform.parent.gameObject);
 		}
 		
 		if(destroyer)

@@ -157,7 +157,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 			Vector3 bombertarget = Vector3.zero;		
 			float normtime = (1/distance) * i;
 			Quaternion lastbomberrotation = thebomber.rotation;
-			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, Mathf.Max ((float) 0, normtime - (float)0.1));
+			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, Mathf.Min ((float) 1, normtime + (float)0.1));
 			bombertarget = thebomber.transform.position;
 			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, normtime);
 			
@@ -190,7 +190,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 		WriteTextureColor wtc = lutc.GetComponent<WriteTextureColor> ();
 		
 		GameObject fallextart = new GameObject ();
-		fallextart.transform.position = targetNation.transform.position;
+		fallextart.transform.position = launchtarget;
 		fallextart.transform.rotation = targetNation.transform.rotation;
 		fallextart.transform.LookAt (fngyume);
 		fallextart.transform.Translate (new Vector3(0, 0, -1));		

@@ -28,6 +28,7 @@ public class SuperWeaponManager : MonoBehaviour {
 		StartCoroutine(CoroutineKiller());
 
 		_assignedType = TechTreeSuperWeapon.WeaponTypes.NONE;
+		progressRunning = false;
 
 		if(hudButton != null)
 		{
@@ -61,7 +62,7 @@ public class SuperWeaponManager : MonoBehaviour {
 
 	public void OnSuperWeaponControllerClicked()
 	{
-		if(techTree.GetSuperWeaponState(_assignedType) == TechTreeSuperWeapon.WeaponStates.CanBuild)
+		if(techTree.GetSuperWeaponState(_assignedType) == TechTreeSuperWeapon.WeaponStates.CanBuild && !progressRunning)
 		{
 			StartCoroutine(ProgressDelay());
 			
@@ -117,10 +118,12 @@ public class SuperWeaponManager : MonoBehaviour {
 	IEnumerator ProgressDelay()
 	{
 		float progressTime = GetProgressTime();
+		int run = resets;
+		progressRunning = true;
 
 		for(float i = 0.0f; i < progressTime; i += Time.deltaTime)
 		{
-			if(coroutineexit){
+			if(coroutineexit && run != resets){
 				Debug.Log("coroutine is killed");
 				yield break;
 			}
@@ -128,6 +131,7 @@ public class SuperWeaponManager : MonoBehaviour {
 		}
 
 		Debug.Log("I'm saying there is a progressdelay done at Superweaponmanager: ProgressDelay()");
+		progressRunning = false;
 		OnProgressDone();
 	}
 	
@@ -167,8 +171,11 @@ public class SuperWeaponManager : MonoBehaviour {
 	}
 
 	bool coroutineexit;
+	int resets;	// a progress started after the last kill is not stopped by it
+	bool progressRunning;
 
 	public IEnumerator CoroutineKiller(){
+		resets++;
 		coroutineexit = true;
 		yield return new WaitForSeconds(0.2f * Time.timeScale);
 		coroutineexit = false;

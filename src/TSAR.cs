@@ -174,8 +174,8 @@ public class TSAR : Rocket, AI.ISuperWeapon
 			m.transform.position = position;
 			m.transform.rotation = transform.rotation;
 			m.transform.LookAt (fngyume);
-			wtc.WriteAnArea(m.transform.position);
 			m.transform.Translate (new Vector3 ((explosionradius*4 * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), (explosionradius*4 * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));
+			wtc.WriteAnArea(m.transform.position);
 			hitnation = null;
 			hitnation = lutc.MakeRocketColorCast(m.transform.position);
 			if(hitnation != null) {

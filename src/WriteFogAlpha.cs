@@ -20,7 +20,7 @@ public class WriteFogAlpha : MonoBehaviour
 	public bool WriteAnArea(Vector3 worldposition){
 		RaycastHit hit = new RaycastHit();
 		LayerMask layerMask = 1<<9;
-			if (Physics.Raycast(worldposition, -worldposition, out hit, layerMask)){	
+			if (Physics.Raycast(worldposition, -worldposition, out hit, Mathf.Infinity, layerMask)){	
 				if(hit.collider.gameObject.tag == "selector")
 				{			
 					Renderer renderer = therenderer;

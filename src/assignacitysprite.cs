@@ -16,7 +16,7 @@ public class assignacitysprite : MonoBehaviour {
 		}
 		
 		GameObject[] temp = GameObject.FindGameObjectsWithTag("temp");
-		for(int i = 0; i < temp.Length; i++)
+		for(int i = 0; i < temp.Length && i < allcities.Length; i++)
 		{
 			allcities[i].citysprite = temp[i].GetComponent<tk2dSprite>();
 			temp[i].transform.position = allcities[i].transform.position;

@@ -40,7 +40,7 @@ public class citymanager : MonoBehaviour
 		for(int i = 0; i < allcities.Length; i++)
 		{
 			totalpopulation += allcities[i].population;
-			if(destroyed[i])
+			if(!destroyed[i])
 			{
 				restpopulation += allcities[i].population;
 			}

@@ -30,7 +30,7 @@ public class findmyneighbors : MonoBehaviour {
 				if(nations[j] != testmesh)
 				{	
 					bool done = false;
-					Vector3[] cmpvertices = nations[j].mesh.vertices;
+					Vector3[] cmpvertices = nations[j].sharedMesh.vertices;
 					for(int k = 0; k < vertices.Length; k++)
 					{
 						for(int l = 0; l < cmpvertices.Length; l++)

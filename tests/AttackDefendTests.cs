@@ -43,6 +43,8 @@ public class AttackDefendTests
 		TestGame.Nation("WesternEurope_1").rocketAmount[0] = 0;
 
 		g.Run("tap USA_1", "wait 0.3", "click PressAttack_", "wait 0.5", "tap WesternEurope_1");
+		// a collider of another layer just above the globe (an atmosphere) is no globe to mark
+		new GameObject("Atmosphere").AddComponent<SphereCollider>().radius = 50.5f;
 		string flying = g.Run("state");
 		Assert.Contains("rockets in flight: 1 - ICBM of USA", flying);
 		Assert.Matches(@"USA_1 +USA +cooldown +health 8 +rockets 1/0/0", flying);
@@ -52,6 +54,8 @@ public class AttackDefendTests
 		Assert.Matches(@"WesternEurope_1 +neutral +destroyed +health 0", after);
 		Assert.Matches(@"WesternEurope_2 +WesternEurope +\w+ +health 8", after);
 		Assert.Contains("\"paris destroyed, population 11 lost\"", after);
+		citymanager cities = TestGame.Find<citymanager>("Cities");
+		Assert.Equal(cities.totalpopulation - 11, cities.restpopulation);
 		Assert.True(BurnMarkPixels() > 0);
 		Assert.Empty(RocketMap.Instance.Map);
 		Assert.True(RocketMap.Instance.History.Single().ReachedTargetPosition);

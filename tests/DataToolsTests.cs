@@ -150,6 +150,8 @@ public class DataToolsTests
 		tools.AddComponent<findmyneighbors>().Update();
 		Assert.Equal(new[] { "Canada", "USA_2" }, TestGame.Nation("USA_1").neighbors.Select(n => n.name).OrderBy(s => s));
 		Assert.Equal(new[] { "USA_1" }, TestGame.Nation("USA_2").neighbors.Select(n => n.name));
+		// it reads the meshes as they are, making no copies of them
+		Assert.All(GameObject.FindGameObjectsWithTag("nation"), n => Assert.Equal(string.Empty, GameObject.Find(n.name + "_NV").GetComponent<MeshFilter>().sharedMesh.name));
 
 		tk2dSprite[] sprites = new tk2dSprite[3];
 		for (int i = 0; i < 3; i++) {
@@ -228,6 +230,15 @@ public class DataToolsTests
 	}
 
 	[Fact]
+	public void FogOfWarClearsAroundOwnNationsUnderAColliderOfAnotherLayer()
+	{
+		TestGame g = new TestGame();
+		new GameObject("Atmosphere").AddComponent<SphereCollider>().radius = 50.5f;
+		g.StartAsUsa(2);
+		Assert.Contains(TestGame.Find<WriteFogAlpha>("Nations").tex.GetPixels(), c => c.a == 1f);
+	}
+
+	[Fact]
 	public void EffectsGrowFadeAndGoAndTheGlobesTurn()
 	{
 		TestGame g = new TestGame();
@@ -248,6 +259,10 @@ public class DataToolsTests
 		fade.StartDetach(Vector3.up);
 		GameObject planet = new GameObject("planet");
 		planet.AddComponent<PlanetRotate>().speed = 10;
+		GameObject tilted = new GameObject("tilted planet");
+		tilted.transform.rotation = Quaternion.Euler(30f, 0f, 0f);
+		Vector3 axis = tilted.transform.up;
+		tilted.AddComponent<PlanetRotate>().speed = 10;
 		float camera = Camera.main.transform.eulerAngles.y;
 
 		g.Run("wait 0.5");
@@ -255,6 +270,7 @@ public class DataToolsTests
 		Assert.Equal(0.5f, stage.renderer.material.color.a, 1);
 		Assert.Equal(5f, planet.transform.eulerAngles.y, 1);
 		Assert.Equal(camera + 1f, Camera.main.transform.eulerAngles.y, 1);   // the menu's idle rotation
+		Assert.True(Vector3.Dot(axis, tilted.transform.up) > 0.9999f);   // it turns about its own axis
 		g.Run("wait 0.4");
 		Assert.Equal(0.17f, flash.renderer.material.GetColor("_TintColor").a, 1);
 		Assert.Equal(0.67f, burn.renderer.material.GetColor("_Color").a, 1);
@@ -263,6 +279,20 @@ public class DataToolsTests
 		Assert.True(burn);
 		g.Run("wait 0.6");
 		Assert.False(burn);
+
+		// time stopped (time scale 0) holds the globe's idle and timed turns, which go on after
+		NationRotations globe = Camera.main.GetComponent<NationRotations>();
+		foreach (bool timed in new[] { false, true }) {
+			if (timed) {
+				globe.RotateTo(Alliance.Name.Brasil, 1f);
+			}
+			Time.timeScale = 0f;
+			Host.Step(3);
+			Time.timeScale = 1f;
+			g.Run("wait 1.1");
+			Assert.False((bool)Field(globe, "rotating").GetValue(globe));
+			Assert.False(float.IsNaN(Camera.main.transform.position.x));
+		}
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using AI;
 using UnityEngine;
 using Xunit;
@@ -90,11 +92,21 @@ public class SuperWeaponTests
 		Assert.Contains("Do_NewSuperWeapon_ \"ready\",", Hud(g));
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(StealthBomber)));
 
-		g.Run("click Do_NewSuperWeapon_", "tap Brasil_1");
-		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(StealthBomber)));
+		// the strike hits Brasil_1 away from its centre and its capital
+		Vector3 centre = TestGame.Nation("Brasil_1").transform.position;
+		city capital = TestGame.Find<city>("Brasilia");
+		Vector3 strike = Camera.main.WorldToScreenPoint((centre + (centre - capital.transform.position).normalized * 6f).normalized * centre.magnitude);
+		g.Run("click Do_NewSuperWeapon_", string.Format(CultureInfo.InvariantCulture, "tapxy {0} {1}", strike.x, strike.y));
+		StealthBomber bomber = (StealthBomber)UnityEngine.Object.FindObjectsOfType(typeof(StealthBomber)).Single();
 		Assert.Contains("Do_NewSuperWeapon_ \"ready\" off", Hud(g));
+		WaitUntil(g, () => TestGame.Nation("Brasil_1").currentstate == Nation.State.destroyed, 20f);
+		Assert.False(capital.destroyed);
+		// on its way home it faces home
+		g.Run("wait 2");
+		Vector3 from = bomber.thebomber.position;
+		g.Run("wait 0.1");
+		Assert.True(Vector3.Dot(bomber.thebomber.forward, bomber.thebomber.position - from) > 0f);
 		WaitUntil(g, () => UnityEngine.Object.FindObjectsOfType(typeof(StealthBomber)).Length == 0, 40f);
-		Assert.Equal(Nation.State.destroyed, TestGame.Nation("Brasil_1").currentstate);
 		// home again: usable without being built anew
 		Assert.Equal(TechTreeSuperWeapon.WeaponStates.CanUse, UsaTree.GetSuperWeaponState(Bomber));
 		Assert.Contains("Do_NewSuperWeapon_ \"ready\",", Hud(g));
@@ -106,11 +118,16 @@ public class SuperWeaponTests
 		TestGame g = StartWith(new int[4], new int[] { 5, 0, 0, 0 });
 		AIWrapper we = TestGame.Find<AIWrapper>("AI_WesternEurope");
 		SuperWeaponManager weapons = we.SC.DME.Alliance.SuperWeaponManager;
-		// the AI's own calls: ResearchMinister researches, DefenseMinister builds, General launches
+		// the AI's own calls: ResearchMinister researches, DefenseMinister builds, General launches;
+		// a research right after a reset runs, a second build order while building is not taken
+		weapons.Reset();
 		weapons.ResearchSuperWeapon(Bomber);
 		g.Run("wait 121");
 		weapons.BuildSuperWeapon();
+		g.Run("wait 1");
+		weapons.BuildSuperWeapon();
 		g.Run("wait 31");
+		Assert.Equal(TechTreeSuperWeapon.WeaponStates.CanUse, we.SC.TechTree.GetSuperWeaponState(Bomber));
 		Nation usa = TestGame.Nation("USA_1");
 		Nation launcher = we.SC.DME.Alliance.Nations[0];
 		we.SC.RequestSuperWeapon(usa.transform.position, usa, null);
