@@ -184,7 +184,7 @@ public class AIGame : MonoBehaviour
         
         // Unity resolves the method by its name string, so renaming CallDecisionMapRecalculation
         // also requires updating this call and the CancelInvoke calls.
-        InvokeRepeating("CallDecisionMapRecalculation", 5f, 5f);
+        InvokeRepeating("CallDecisionMapRecalculation", AISettings.DECISION_MAP_RECALC_INTERVAL, AISettings.DECISION_MAP_RECALC_INTERVAL);
 
         // Null if no registered AI carried the player's alliance.
         return playerNations;
@@ -234,7 +234,7 @@ public class AIGame : MonoBehaviour
                 nation.Init();
             }
         }
-        InvokeRepeating("CallDecisionMapRecalculation", 5f, 5f);
+        InvokeRepeating("CallDecisionMapRecalculation", AISettings.DECISION_MAP_RECALC_INTERVAL, AISettings.DECISION_MAP_RECALC_INTERVAL);
     }
     
     /// <summary>
@@ -321,13 +321,13 @@ public class AIGame : MonoBehaviour
     {
         // For example, a median of 1.2 gives 2, a median of 6 gives 4.5, and the initial 3.25
         // passes through unchanged.
-        return Mathf.Min( Mathf.Max( 2f, _userInteractionMedian ), 4.5f );
+        return Mathf.Min( Mathf.Max( AISettings.AI_INTERACTION_INTERVAL_MIN, _userInteractionMedian ), AISettings.AI_INTERACTION_INTERVAL_MAX );
     }
 
     /// <param name="feather">Larger values randomize the delay time more</param>
     public float GetActionDelay(float feather)
     {
-        float iMinActionDelay = Mathf.Min( Mathf.Max( 2f, _userInteractionMedian ), 4.5f );
+        float iMinActionDelay = Mathf.Min( Mathf.Max( AISettings.AI_INTERACTION_INTERVAL_MIN, _userInteractionMedian ), AISettings.AI_INTERACTION_INTERVAL_MAX );
         // With a base of 3 and feather 0.2, the delay is drawn from 2.4 to 3.6. A feather of 1 or
         // more lets the lower bound reach zero or below.
         return Random.Range(iMinActionDelay * ( 1 - feather ), iMinActionDelay * ( 1 + feather ));

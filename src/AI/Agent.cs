@@ -147,7 +147,7 @@ namespace AI
 				if(superWeaponToBuild != TechTreeSuperWeapon.WeaponTypes.NONE && rnd.NextDouble() < AISettings.AI_BUILD_SUPERWEAPON_PROBABILITY ) {
 					DME.Alliance.SuperWeaponManager.BuildSuperWeapon();
 					superWeaponToBuild = TechTreeSuperWeapon.WeaponTypes.NONE;
-				} else if (DME.NumRocketsOfType[0] < Mathf.Floor(DME.NumNations * 0.5f)) {
+				} else if (DME.NumRocketsOfType[RocketController.TYPE_CRUISE] < Mathf.Floor(DME.NumNations * AISettings.CRUISE_TO_NATION_FACTOR)) {
 					if(nation.NumRocketsOfType(RocketController.TYPE_CRUISE) == 0) {
 						nation.BuildRocket(this, RocketController.TYPE_CRUISE);
 						decisionMap.ReportDraw(DecisionMap.DrawType.BuildRocket, DME.Alliance.AllianceName, Alliance.Name.neutral);

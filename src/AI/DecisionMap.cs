@@ -172,7 +172,12 @@ namespace AI
 
 				// There are nine weights, one per case below. Index 8 and any other value select a
 				// random enemy.
-				int focusChoiceIndex = Util.WeightedRandomIndex(0.6f, 0.4f, 0.2f, 0.5f, 0.6f, 0.2f, 0.1f, 0.4f, 0.2f);
+				int focusChoiceIndex = Util.WeightedRandomIndex(
+					AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_ATTACKING, AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_EXPANDING,
+					AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_ROCKTES, AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_LEAST_ROCKTES,
+					AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_NATIONS, AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_LEAST_NATIONS,
+					AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_HEALTHIEST, AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_UNHEALTHIEST,
+					AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_RANDOM);
 
 				/*
 				 * Choose Enemy To Attack

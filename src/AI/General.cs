@@ -67,7 +67,7 @@ namespace AI
                     (superior as Subcommandante).RequestSuperWeapon(nationToAttack.transform.position, nationToAttack, null);
                     if (superWeaponToUse == TechTreeSuperWeapon.WeaponTypes.TSAR)
                     {
-                        for (int i = 0; i < 10; i++)
+                        for (int i = 0; i < AISettings.SEVERITY_OF_TSAR_USE_IN_DM; i++)
                             decisionMap.ReportDraw(DecisionMap.DrawType.TSARUse, DME.Alliance.AllianceName, nationToAttack.currentAllianceName);
                     }
                     else decisionMap.ReportDraw(DecisionMap.DrawType.StealthUse, DME.Alliance.AllianceName, nationToAttack.currentAllianceName);
@@ -89,18 +89,18 @@ namespace AI
 
                             // distance > ArmTechLimit^2 && HighestValidTech rocket is hightechR
 
-                            if (distance > Mathf.Pow(76, 2))
+                            if (distance > Mathf.Pow(AISettings.REACH_ICBM, 2))
                             {
                                 continue;   // could not reach the nationToAttack
                             }
-                            else if (distance > Mathf.Pow(52, 2) && n.HasRocketOfType(2))   // distance > 52  ==  lightR.valid^2 || midR.valid^2
+                            else if (distance > Mathf.Pow(AISettings.REACH_IRBM, 2) && n.HasRocketOfType(RocketController.TYPE_ICBM))   // distance > 52  ==  lightR.valid^2 || midR.valid^2
                             {
                                 // HighTech
                                 n.RequestRocketLaunch(this, nationToAttack.Position, nationToAttack);
                                 decisionMap.ReportDraw(DecisionMap.DrawType.Attack, DME.Alliance.AllianceName, nationToAttack.currentAllianceName);
                                 break;
                             }
-                            else if (distance > Mathf.Pow(35, 2))       // LightTech distance > 35
+                            else if (distance > Mathf.Pow(AISettings.REACH_CRUISE, 2))       // LightTech distance > 35
                             {
                                 // Mediumtech
                                 if (n.HasRocketOfType(1) || n.HasRocketOfType(2))
@@ -235,9 +235,9 @@ namespace AI
         public void CounterStrike()
         {
             // Execute a FirstStrike back
-            if (rnd.NextDouble() < .8f)
+            if (rnd.NextDouble() < AISettings.AI_COUNTERSTRIKE_REACTION_PROB)
             {
-                Shell.Instance.CallDelayed(CounterStrikeExec, 2);    // make the counterstrike delayed, so in case no nation researched intercepting weapon, one can be researched.
+                Shell.Instance.CallDelayed(CounterStrikeExec, AISettings.AI_COUNTERSTRIKE_REACTION_TIME);    // make the counterstrike delayed, so in case no nation researched intercepting weapon, one can be researched.
             }
             else
             {

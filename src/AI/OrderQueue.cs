@@ -18,9 +18,9 @@ namespace AI
 
         public OrderQueue()
         {
-            stackHigh = new LimitedStack<Order>(3);
-            stackDefault = new LimitedStack<Order>(3);
-            stackLow = new LimitedStack<Order>(3);
+            stackHigh = new LimitedStack<Order>(AISettings.ORDER_STACK_LENGTHS);
+            stackDefault = new LimitedStack<Order>(AISettings.ORDER_STACK_LENGTHS);
+            stackLow = new LimitedStack<Order>(AISettings.ORDER_STACK_LENGTHS);
         }
 
 

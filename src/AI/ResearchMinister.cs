@@ -61,7 +61,7 @@ namespace AI
             if (nationToResearch != null)       // Go execute this research on a random nations research lab (can be handled by all nations)
             {
                 bool availableSuperWeapon = superWeaponAvailableToResearch.Count > 0;
-                if (availableSuperWeapon && rnd.NextDouble() < .25f)  // At least one superWeapon is available from the enemy (25% chance to research)
+                if (availableSuperWeapon && rnd.NextDouble() < AISettings.AI_RESEARCH_SUPERWEAPON_PROBABILTY)  // At least one superWeapon is available from the enemy (25% chance to research)
                 {
                     TechTree.SuperWeaponUpdateEvent -= OnSuperWeaponUpdate;
                     TechTreeSuperWeapon.WeaponTypes wt = superWeaponAvailableToResearch[UnityEngine.Random.Range(0, superWeaponAvailableToResearch.Count)];

@@ -256,7 +256,7 @@ namespace AI
 
         private void ActCrazy()
         {
-            if (rnd.NextDouble() < 0.05f)
+            if (rnd.NextDouble() < AISettings.AI_CRAZY_PROBABILITY_FIRSTSTRIKE)
             {
                 general.SetOrder(new Order(Order.OrderType.FirstStrike, Order.OrderPrio.High));
                 general.Act();
@@ -322,11 +322,11 @@ namespace AI
         private bool CheckForCrazy()
         {
             //70% of the all Nations
-            if (!isWorldLeader && DME.Alliance.Nations.Count / (112f / aiGame.NumberOfPlayers) > 2f)
+            if (!isWorldLeader && DME.Alliance.Nations.Count / (112f / aiGame.NumberOfPlayers) > AISettings.CRAZY_UPPER_TRIGGER)
             {
                 isWorldLeader = true;
             }
-            else if (isWorldLeader && DME.Alliance.Nations.Count / (112f / aiGame.NumberOfPlayers) < 0.2f)
+            else if (isWorldLeader && DME.Alliance.Nations.Count / (112f / aiGame.NumberOfPlayers) < AISettings.CRAZY_LOWER_TRIGGER)
             {
                 CommandMode = Mode.Crazy;
                 return true;
@@ -337,11 +337,11 @@ namespace AI
 
         private bool CheckForSurrender()
         {
-            if (!wasBig && DME.Alliance.Nations.Count >= 7)
+            if (!wasBig && DME.Alliance.Nations.Count >= AISettings.AI_SURRENDER_UPPER_TRIGGER)
             {
                 wasBig = true;
             }
-            else if (wasBig && DME.Alliance.Nations.Count <= 2)
+            else if (wasBig && DME.Alliance.Nations.Count <= AISettings.AI_SURRENDER_LOWER_TRIGGER)
             {
                 CommandMode = Mode.Surrender;
                 return true;
@@ -538,7 +538,7 @@ namespace AI
                 {
                     RequestAutoDefence(targetNation, weapon);
                 }
-                else if (rnd.NextDouble() < 0.1f)
+                else if (rnd.NextDouble() < AISettings.AI_AUTO_DEFENSE_MANUAL_PROBABILTY)
                 {
                     RequestDefence();
                 }
@@ -547,9 +547,9 @@ namespace AI
 
         private bool DecideOnSpontaneousFirstStrike()
         {
-            if (rnd.NextDouble() < 0.01f)
+            if (rnd.NextDouble() < AISettings.AI_STANDARD_FIRST_STRIKE_PROBABILITY)
             {
-                if (DME.NumRocketsTotal >= 5)
+                if (DME.NumRocketsTotal >= AISettings.AI_STANDARD_FIRST_STRIKE_MIN_ROCKET_COUNT)
                 {
                     general.SetOrder(new Order(Order.OrderType.FirstStrike, Order.OrderPrio.High));
                     general.Act();
