@@ -51,11 +51,11 @@ public class WorldDump : MonoBehaviour {
             buffer += "\t";
             buffer += n.MaxRocketCapacity;
             buffer += "\t";
-            buffer += n.NumRocketsOfType(0);
+            buffer += n.NumRocketsOfType(RocketController.TYPE_CRUISE);
             buffer += "\t";
-            buffer += n.NumRocketsOfType(1);
+            buffer += n.NumRocketsOfType(RocketController.TYPE_IRBM);
             buffer += "\t";
-            buffer += n.NumRocketsOfType(2);
+            buffer += n.NumRocketsOfType(RocketController.TYPE_ICBM);
             buffer += "\t";
             foreach (Nation borderNeighbor in n.neighbors)
             {

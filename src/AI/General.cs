@@ -103,14 +103,14 @@ namespace AI
                             else if (distance > Mathf.Pow(AISettings.REACH_CRUISE, 2))       // LightTech distance > 35
                             {
                                 // Mediumtech
-                                if (n.HasRocketOfType(1) || n.HasRocketOfType(2))
+                                if (n.HasRocketOfType(RocketController.TYPE_IRBM) || n.HasRocketOfType(RocketController.TYPE_ICBM))
                                 {
                                     n.RequestRocketLaunch(this, nationToAttack.Position, nationToAttack);
                                     decisionMap.ReportDraw(DecisionMap.DrawType.Attack, DME.Alliance.AllianceName, nationToAttack.currentAllianceName);
                                     break;
                                 }
                             }
-                            else if (n.HasRocketOfType(0) || n.HasRocketOfType(1) || n.HasRocketOfType(2))       // Someway launchable                            
+                            else if (n.HasRocketOfType(RocketController.TYPE_CRUISE) || n.HasRocketOfType(RocketController.TYPE_IRBM) || n.HasRocketOfType(RocketController.TYPE_ICBM))       // Someway launchable                            
                             {
                                 n.RequestRocketLaunch(this, nationToAttack.Position, nationToAttack);
                                 decisionMap.ReportDraw(DecisionMap.DrawType.Attack, DME.Alliance.AllianceName, nationToAttack.currentAllianceName);
@@ -161,7 +161,7 @@ namespace AI
             if (theAttackingWeapon != null)
             {
                 // Get all Nations with interceptors
-                List<Nation> nationsWithInterceptors = DME.Alliance.Nations.FindAll(e => e.HasRocketOfType(0));
+                List<Nation> nationsWithInterceptors = DME.Alliance.Nations.FindAll(e => e.HasRocketOfType(RocketController.TYPE_CRUISE));
 
                 // Sort them by distance to rocket target point
                 nationsWithInterceptors.Sort((n1, n2) =>

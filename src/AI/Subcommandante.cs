@@ -526,7 +526,7 @@ namespace AI
             if (_wrapper.IsPlayer)
             {
                 if (TechTree.AutoDefenseEnabled && targetNation.currentstate == Nation.State.active &&
-                    targetNation.rocketAmount[0] > 0)
+                    targetNation.rocketAmount[RocketController.TYPE_CRUISE] > 0)
                 {
                     general.PlayerAutoDefend(targetNation, weapon);
                 }
@@ -534,7 +534,7 @@ namespace AI
             else
             {
                 if (TechTree.AutoDefenseEnabled && targetNation.currentstate == Nation.State.active &&
-                    targetNation.rocketAmount[0] > 0)
+                    targetNation.rocketAmount[RocketController.TYPE_CRUISE] > 0)
                 {
                     RequestAutoDefence(targetNation, weapon);
                 }
