@@ -174,9 +174,7 @@ public class AIGame : MonoBehaviour
         // Set up neutrals
         foreach (var nation in AllNations)
         {
-            // Both values are cast to int, so the match depends on the underlying numeric values
-            // of the two enum members.
-            if ((int)nation.currentAllianceName == (int)AI.Alliance.Name.neutral)
+            if (nation.currentAllianceName == AI.Alliance.Name.neutral)
             {
                 nation.Init();
             }
@@ -229,7 +227,7 @@ public class AIGame : MonoBehaviour
         PlayerAI.SC.TechTree.RuntimeUpdateRecon2And4ForPlayer();
         foreach (var nation in AllNations)
         {
-            if ((int)nation.currentAllianceName == (int)AI.Alliance.Name.neutral)
+            if (nation.currentAllianceName == AI.Alliance.Name.neutral)
             {
                 nation.Init();
             }
@@ -285,7 +283,7 @@ public class AIGame : MonoBehaviour
         // interval itself.
         if (count < 2)
         {
-            _userInteractionMedian = userInteractionInterval.Sum() / (float)count;
+            _userInteractionMedian = userInteractionInterval.Sum() / count;
         }
         else
         {

@@ -248,10 +248,7 @@ namespace AI
 
 					if (nationsToAttack.Count > 0)
 					{
-						Nation nationToAttack = nationsToAttack.Where(n => n.currentstate != Nation.State.destroyed).FirstOrDefault();
-
-
-						return nationToAttack;
+						return nationsToAttack.Where(n => n.currentstate != Nation.State.destroyed).FirstOrDefault();
 					}
 				}
 

@@ -20,15 +20,13 @@ namespace PSO {
         static PSOOutput _instance = new PSOOutput();
        
         public void InitWith(int numOfCPUEnemies) {
-            int NumOfSub = numOfCPUEnemies;
-
             psoOutput.AddComponent<Camera>();
             psoOutput.GetComponent<Camera>().clearFlags = CameraClearFlags.Depth;
             psoOutput.GetComponent<Camera>().nearClipPlane = 1000000f;
             psoOutput.GetComponent<Camera>().farClipPlane = 1000001f;
-            d = new GUIText[NumOfSub];
+            d = new GUIText[numOfCPUEnemies];
 
-            for (int t = 0; t < NumOfSub; t++) {
+            for (int t = 0; t < numOfCPUEnemies; t++) {
                 GameObject g = new GameObject("GUIText " + t);
                 g.transform.parent = psoOutput.transform;
 
