@@ -138,7 +138,7 @@ public class AIWrapper : MonoBehaviour {
 
     public IEnumerator BlinkHighlight() {
         float infade = 1.0f;
-        float waitime = 7.0f;
+        float waittime = 7.0f;
         float outfade = 5.0f;
 
         hlmaterial.color = new Color(hlmaterial.color.r,
@@ -218,7 +218,7 @@ public class AIWrapper : MonoBehaviour {
                                  1.0f);
 
         //wait
-        for(float i = 0; i < waitime; i += Time.deltaTime) {
+        for(float i = 0; i < waittime; i += Time.deltaTime) {
             yield return new WaitForEndOfFrame();
         }
 

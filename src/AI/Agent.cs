@@ -132,10 +132,10 @@ namespace AI
 		//build rockets of lowest sevrity but the first
 		private void Arm() {
 			//get a list of all active nations
-			List<Nation> l = DME.Alliance.Nations.ToList();
-			l.Shuffle();
+			List<Nation> nations = DME.Alliance.Nations.ToList();
+			nations.Shuffle();
 			Nation nation = null;
-			foreach(Nation n in l) {
+			foreach(Nation n in nations) {
 				if(n.currentstate == Nation.State.active && n.CanBuildRockets) {
 					nation = n;
 					break;
@@ -211,12 +211,12 @@ namespace AI
 		//disarms rokcets of highest severity except from last nation
 		private void Disarm() {
 			//get a list of all active nations
-			List<Nation> l = DME.Alliance.Nations.ToList();
-			l.Shuffle();
+			List<Nation> nations = DME.Alliance.Nations.ToList();
+			nations.Shuffle();
 			Nation nation = null;
 			int maxRockets = 0;
 			Nation bullshitNation = null;
-			foreach(Nation n in l) {
+			foreach(Nation n in nations) {
 				if(n.currentstate == Nation.State.active) {
 					// this essentially is what makes nations with 1 cuise idle.
 					if(n.NumRocketsOfType(RocketController.TYPE_CRUISE) > 1) {

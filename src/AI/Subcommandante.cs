@@ -222,20 +222,20 @@ namespace AI
                 return;
             }
 
-            TitForTat titFotTat = decisionMap.GetTitForTatEntries(AssignedAllianceName);
+            TitForTat titForTat = decisionMap.GetTitForTatEntries(AssignedAllianceName);
 
-            if (titFotTat != null)
+            if (titForTat != null)
             {
-                if (titFotTat.CummulatedStack > 0)
+                if (titForTat.CummulatedStack > 0)
                 {
                     Order strikeOrder = new Order(Order.OrderType.Attack,Order.OrderPrio.High);
                     if (rnd.NextDouble() < 0.6666f)
                     {
-                        strikeOrder.FocusOn = titFotTat.GetMostEvilAllianceName();
+                        strikeOrder.FocusOn = titForTat.GetMostEvilAllianceName();
                     }
                     else
                     {
-                        strikeOrder.FocusOn = titFotTat.GetRandomAllianceName();
+                        strikeOrder.FocusOn = titForTat.GetRandomAllianceName();
                     }
 
                     general.SetOrder(strikeOrder);
