@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class StealthBomber : Weapon, ISuperWeapon
 {
-	private float explosionradius = (float) 4;
+	private float explosionradius = 4f;
 	private Nation firingNation;
 	private Nation targetNation;
 	private AI.Alliance belongingAlliance;
@@ -15,7 +15,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 	public Quaternion QuatRotationEnd;
 	public Vector3 VectRotationStart;
 	public Vector3 VectRotationEnd;
-	public float distance = (float) 0;
+	public float distance = 0f;
 	public Transform thebomber;
 	public GameObject bombermodel;
 	public Animation bomberanim;
@@ -75,10 +75,10 @@ public class StealthBomber : Weapon, ISuperWeapon
 
 	public IEnumerator ToggleCloak (bool cloak)
 	{
-		float timer = (float) 1;
+		float timer = 1f;
 		if(cloak) {	
 			for (float i = 0; i < timer; i+=Time.deltaTime) {
-				float normtime = Mathf.Min ((1/timer) * i, (float)1);
+				float normtime = Mathf.Min ((1/timer) * i, 1f);
 				bombrenderer.material.SetFloat("_Cutoff", normtime);
 				for (int ii = 0; ii < bombertrails.Length; ii++) {
 					bombertrails[ii].time = Mathf.Lerp(2, 0, normtime);
@@ -90,7 +90,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 				bombertrails[ii].enabled = false;
 			}
 			
-			bombrenderer.material.SetFloat("_Cutoff", (float) 1);
+			bombrenderer.material.SetFloat("_Cutoff", 1f);
 			
 		} else {
 			for (int ii = 0; ii < bombertrails.Length; ii++) {
@@ -98,14 +98,14 @@ public class StealthBomber : Weapon, ISuperWeapon
 			}
 			
 			for (float i = 0; i < timer; i+=Time.deltaTime) {
-				float normtime = Mathf.Min ((1/timer) * i, (float)1);
-				bombrenderer.material.SetFloat("_Cutoff", (float)1-normtime);
+				float normtime = Mathf.Min ((1/timer) * i, 1f);
+				bombrenderer.material.SetFloat("_Cutoff", 1f-normtime);
 				for (int ii = 0; ii < bombertrails.Length; ii++) {
 					bombertrails[ii].time = Mathf.Lerp(0, 2, normtime);
 				}
 				yield return new WaitForEndOfFrame();
 			}
-			bombrenderer.material.SetFloat("_Cutoff", (float)0);
+			bombrenderer.material.SetFloat("_Cutoff", 0f);
 		}
 	}
 
@@ -114,19 +114,19 @@ public class StealthBomber : Weapon, ISuperWeapon
 		bomberanim.clip = bomberanims[1];
 		bomberanim.Play();
 		
-		float movespeed = (float) 10;
+		float movespeed = 10f;
 
 		for (float i = 0; i < distance; i += Time.deltaTime * movespeed) {
 			Vector3 bombertarget = Vector3.zero;		
 			float normtime = (1/distance) * i;
 			Quaternion lastbomberrotation = thebomber.rotation;
-			transform.rotation = Quaternion.Slerp (QuatRotationStart, QuatRotationEnd, Mathf.Min ((float) 1, normtime + (float)0.1));
+			transform.rotation = Quaternion.Slerp (QuatRotationStart, QuatRotationEnd, Mathf.Min (1f, normtime + 0.1f));
 			bombertarget = thebomber.transform.position;
 			transform.rotation = Quaternion.Slerp (QuatRotationStart, QuatRotationEnd, normtime);
 			
 			thebomber.LookAt (bombertarget, transform.forward);
 			Quaternion newbomberroration = thebomber.rotation;			
-			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, (float) 0.05f);
+			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, 0.05f);
 			if(normtime >= 0.9f && this.cloacked) {
 				StartCoroutine (this.ToggleCloak(false));
 				this.cloacked = false;
@@ -141,7 +141,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 		bomberanim.clip = bomberanims[0];
 		bomberanim.Play();
 		bool hasexploded = false;
-		float currenttime = (float) 0;
+		float currenttime = 0f;
 		while (bomberanim.isPlaying) {
 			currenttime += Time.deltaTime;
 			if (currenttime > bomberanims [0].length/3 && !hasexploded) {
@@ -157,13 +157,13 @@ public class StealthBomber : Weapon, ISuperWeapon
 			Vector3 bombertarget = Vector3.zero;		
 			float normtime = (1/distance) * i;
 			Quaternion lastbomberrotation = thebomber.rotation;
-			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, Mathf.Min ((float) 1, normtime + (float)0.1));
+			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, Mathf.Min (1f, normtime + 0.1f));
 			bombertarget = thebomber.transform.position;
 			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, normtime);
 			
 			thebomber.LookAt (bombertarget, transform.forward);
 			Quaternion newbomberroration = thebomber.rotation;			
-			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, (float) 0.05f);
+			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, 0.05f);
 			
 			yield return new WaitForEndOfFrame();
 		}
