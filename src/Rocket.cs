@@ -68,7 +68,7 @@ public class Rocket : NRocket {
 	}
 	
 	protected override void Explode(Vector3 position, bool reachedTargetPosition) {
-		Transform worldposition = GameObject.FindGameObjectWithTag("fng").transform;
+		Transform globe = GameObject.FindGameObjectWithTag("fng").transform;
 		LookUpTextureColor cdg = GameObject.FindGameObjectWithTag("cdg").GetComponent<LookUpTextureColor>();
 		citymanager ctm = GameObject.FindGameObjectWithTag("ctm").GetComponent<citymanager>();
 		WriteTextureColor confirmationWriter = cdg.GetComponent<WriteTextureColor>();
@@ -76,7 +76,7 @@ public class Rocket : NRocket {
 		GameObject dummyPoint = new GameObject();
 		dummyPoint.transform.position = position;
 		dummyPoint.transform.rotation = transform.rotation;
-		dummyPoint.transform.LookAt(worldposition);
+		dummyPoint.transform.LookAt(globe);
 		dummyPoint.transform.Translate(new Vector3(0,0,-1));
 		
 		Nation hitNation = null, firstHitNation = null;
@@ -101,7 +101,7 @@ public class Rocket : NRocket {
 			GameObject dummyColPoints = new GameObject();
 			dummyColPoints.transform.position = position;
 			dummyColPoints.transform.rotation = transform.rotation;
-			dummyColPoints.transform.LookAt(worldposition);
+			dummyColPoints.transform.LookAt(globe);
 			dummyColPoints.transform.Translate(new Vector3(explosionradius/2*Mathf.Sin(2*Mathf.PI/amount*i),explosionradius/2*Mathf.Cos(2*Mathf.PI/amount*i),-1));
 			hitNation = null;
 			hitNation = cdg.MakeRocketColorCast(dummyColPoints.transform.position);
@@ -122,7 +122,7 @@ public class Rocket : NRocket {
 			GameObject dummyColPoints = new GameObject();
 			dummyColPoints.transform.position = position;
 			dummyColPoints.transform.rotation = transform.rotation;
-			dummyColPoints.transform.LookAt(worldposition);
+			dummyColPoints.transform.LookAt(globe);
 			dummyColPoints.transform.Translate(new Vector3(explosionradius*Mathf.Sin(2*Mathf.PI/amount*(i+0.5f)),explosionradius*Mathf.Cos(2*Mathf.PI/amount*(i+0.5f)),-1));
 			hitNation = null;
 			hitNation = cdg.MakeRocketColorCast(dummyColPoints.transform.position);

@@ -125,8 +125,8 @@ public class StealthBomber : Weapon, ISuperWeapon
 			transform.rotation = Quaternion.Slerp (QuatRotationStart, QuatRotationEnd, normtime);
 			
 			thebomber.LookAt (bombertarget, transform.forward);
-			Quaternion newbomberroration = thebomber.rotation;			
-			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, 0.05f);
+			Quaternion newbomberrotation = thebomber.rotation;			
+			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberrotation, 0.05f);
 			if(normtime >= 0.9f && this.cloacked) {
 				StartCoroutine (this.ToggleCloak(false));
 				this.cloacked = false;
@@ -162,8 +162,8 @@ public class StealthBomber : Weapon, ISuperWeapon
 			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, normtime);
 			
 			thebomber.LookAt (bombertarget, transform.forward);
-			Quaternion newbomberroration = thebomber.rotation;			
-			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, 0.05f);
+			Quaternion newbomberrotation = thebomber.rotation;			
+			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberrotation, 0.05f);
 			
 			yield return new WaitForEndOfFrame();
 		}
@@ -183,28 +183,28 @@ public class StealthBomber : Weapon, ISuperWeapon
 
 	void Explode (bool reachedTargetPosition, Vector3 launchtarget)
 	{
-		Transform fngyume = GameObject.Find ("finalglobe").transform;
+		Transform globe = GameObject.Find ("finalglobe").transform;
 		
 		LookUpTextureColor lutc = GameObject.Find("CoordinatesGlobe").GetComponent<LookUpTextureColor>();
 		citymanager cm = GameObject.Find ("Cities").GetComponent<citymanager> ();
 		WriteTextureColor wtc = lutc.GetComponent<WriteTextureColor> ();
 		
-		GameObject fallextart = new GameObject ();
-		fallextart.transform.position = launchtarget;
-		fallextart.transform.rotation = targetNation.transform.rotation;
-		fallextart.transform.LookAt (fngyume);
-		fallextart.transform.Translate (new Vector3(0, 0, -1));		
+		GameObject impactpoint = new GameObject ();
+		impactpoint.transform.position = launchtarget;
+		impactpoint.transform.rotation = targetNation.transform.rotation;
+		impactpoint.transform.LookAt (globe);
+		impactpoint.transform.Translate (new Vector3(0, 0, -1));		
 		
 		Nation hitnation = null;
 		Nation hitnationSecondary = null;
 		
-		hitnation = lutc.MakeRocketColorCast(fallextart.transform.position);
+		hitnation = lutc.MakeRocketColorCast(impactpoint.transform.position);
 		if(hitnation != null) {
 			hitnationSecondary = hitnation;
 		}
-		cm.RegisterRocketHit (fallextart.transform.position);
+		cm.RegisterRocketHit (impactpoint.transform.position);
 		
-		wtc.WriteAnArea(fallextart.transform.position);
+		wtc.WriteAnArea(impactpoint.transform.position);
 		
 		if ( hitnation != null ) {
 			hitnation.RecieveDamage();
@@ -213,19 +213,19 @@ public class StealthBomber : Weapon, ISuperWeapon
 			hitnation.RecieveDamage();
 		}
 
-		Destroy (fallextart);
+		Destroy (impactpoint);
 		
 		int steps = 3;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject ei = new GameObject ();
-			ei.transform.position = launchtarget;
-			ei.transform.rotation = targetNation.transform.rotation;
-			ei.transform.LookAt (fngyume);
-			ei.transform.Translate (new Vector3 (((explosionradius/2) * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), ((explosionradius/2) * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));			
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = launchtarget;
+			ringpoint.transform.rotation = targetNation.transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 (((explosionradius/2) * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), ((explosionradius/2) * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));			
 			
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(ei.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 				hitnation.RecieveDamage();
@@ -234,39 +234,39 @@ public class StealthBomber : Weapon, ISuperWeapon
 				hitnationSecondary.RecieveDamage();
 			}
 			
-			Destroy (ei);
+			Destroy (ringpoint);
 		}
 
 		steps = 6;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject fugamaru = new GameObject ();
-			fugamaru.transform.position = launchtarget;
-			fugamaru.transform.rotation = targetNation.transform.rotation;
-			fugamaru.transform.LookAt (fngyume);
-			fugamaru.transform.Translate (new Vector3 ((explosionradius * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = launchtarget;
+			ringpoint.transform.rotation = targetNation.transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 ((explosionradius * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
 			
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(fugamaru.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 			} else if(hitnationSecondary != null) {
 				hitnationSecondary.RecieveDamage();
 			}
 
-			Destroy (fugamaru);
+			Destroy (ringpoint);
 		}
 		
 		GameObject nukefake = Instantiate(nukeprefab, launchtarget + targetNation.transform.up * 1f, targetNation.transform.rotation) as GameObject;
 		nukefake.transform.parent = superWeaponBaseBuilderGO.transform;
 		
-		Vector3 nukefakelook = Vector3.zero;
-		GameObject xxxxa = Instantiate(groundburn, launchtarget, targetNation.transform.rotation) as GameObject;
-		xxxxa.transform.parent = superWeaponBaseBuilderGO.transform;
+		Vector3 globecenter = Vector3.zero;
+		GameObject burnmark = Instantiate(groundburn, launchtarget, targetNation.transform.rotation) as GameObject;
+		burnmark.transform.parent = superWeaponBaseBuilderGO.transform;
 		
-		xxxxa.transform.LookAt(nukefakelook,Vector3.up);
-		xxxxa.transform.Rotate(new Vector3(-90f, 0f, 0f));
-		xxxxa.transform.Rotate(new Vector3(0f, -90f, 0f));
+		burnmark.transform.LookAt(globecenter,Vector3.up);
+		burnmark.transform.Rotate(new Vector3(-90f, 0f, 0f));
+		burnmark.transform.Rotate(new Vector3(0f, -90f, 0f));
 		
 		Camera.mainCamera.gameObject.GetComponent<TBOrbitMod>().Shake();
 

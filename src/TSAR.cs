@@ -22,28 +22,28 @@ public class TSAR : Rocket, AI.ISuperWeapon
 	}
 	protected override void Explode (Vector3 position, bool reachedTargetPosition)
 	{
-		Transform fngyume = GameObject.FindGameObjectWithTag ("fng").transform;
+		Transform globe = GameObject.FindGameObjectWithTag ("fng").transform;
 		
 		LookUpTextureColor lutc = GameObject.FindGameObjectWithTag ("cdg").GetComponent<LookUpTextureColor>();
 		citymanager cm = GameObject.FindGameObjectWithTag ("ctm").GetComponent<citymanager> ();
 		WriteTextureColor wtc = lutc.GetComponent<WriteTextureColor> ();
 		
-		GameObject fallextart = new GameObject ();
-		fallextart.transform.position = position;
-		fallextart.transform.rotation = transform.rotation;
-		fallextart.transform.LookAt (fngyume);
-		fallextart.transform.Translate (new Vector3(0, 0, -1));		
+		GameObject impactpoint = new GameObject ();
+		impactpoint.transform.position = position;
+		impactpoint.transform.rotation = transform.rotation;
+		impactpoint.transform.LookAt (globe);
+		impactpoint.transform.Translate (new Vector3(0, 0, -1));		
 		
 		Nation hitnation = null;
 		Nation hitnationSecondary = null;
 		
-		hitnation = lutc.MakeRocketColorCast(fallextart.transform.position);
+		hitnation = lutc.MakeRocketColorCast(impactpoint.transform.position);
 		if(hitnation != null) {
 			hitnationSecondary = hitnation;
 		}
-		cm.RegisterRocketHit (fallextart.transform.position);
+		cm.RegisterRocketHit (impactpoint.transform.position);
 		
-		wtc.WriteAnArea(fallextart.transform.position);
+		wtc.WriteAnArea(impactpoint.transform.position);
 		
 		if ( hitnation != null ) {
 			hitnation.RecieveDamage();
@@ -59,19 +59,19 @@ public class TSAR : Rocket, AI.ISuperWeapon
 
 		}
 
-		Destroy (fallextart);
+		Destroy (impactpoint);
 		
 		int steps = 3;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject ei = new GameObject ();
-			ei.transform.position = position;
-			ei.transform.rotation = transform.rotation;
-			ei.transform.LookAt (fngyume);
-			ei.transform.Translate (new Vector3 (((explosionradius/2) * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), ((explosionradius/2) * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));			
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = position;
+			ringpoint.transform.rotation = transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 (((explosionradius/2) * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), ((explosionradius/2) * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));			
 			
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(ei.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 				hitnation.RecieveDamage();
@@ -90,20 +90,20 @@ public class TSAR : Rocket, AI.ISuperWeapon
 				hitnationSecondary.RecieveDamage();
 			}
 			
-			Destroy (ei);
+			Destroy (ringpoint);
 		}
 		
 		steps = 6;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject fugamaru = new GameObject ();
-			fugamaru.transform.position = position;
-			fugamaru.transform.rotation = transform.rotation;
-			fugamaru.transform.LookAt (fngyume);
-			fugamaru.transform.Translate (new Vector3 ((explosionradius * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = position;
+			ringpoint.transform.rotation = transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 ((explosionradius * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
 			
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(fugamaru.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 				hitnation.RecieveDamage();
@@ -116,20 +116,20 @@ public class TSAR : Rocket, AI.ISuperWeapon
 				hitnationSecondary.RecieveDamage();
 			}
 
-			Destroy (fugamaru);
+			Destroy (ringpoint);
 		}
 		
 		steps = 10;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject k = new GameObject ();
-			k.transform.position = position;
-			k.transform.rotation = transform.rotation;
-			k.transform.LookAt (fngyume);
-			k.transform.Translate (new Vector3 ((explosionradius*2 * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), (explosionradius*2 * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = position;
+			ringpoint.transform.rotation = transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 ((explosionradius*2 * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), (explosionradius*2 * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));
 			hitnation = null;
-			wtc.WriteAnArea(k.transform.position);
-			hitnation = lutc.MakeRocketColorCast(k.transform.position);
+			wtc.WriteAnArea(ringpoint.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 				hitnation.RecieveDamage();
@@ -141,19 +141,19 @@ public class TSAR : Rocket, AI.ISuperWeapon
 				hitnationSecondary.RecieveDamage();
 			}
 			
-			Destroy (k);
+			Destroy (ringpoint);
 		}
 		
 		steps = 16;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject l = new GameObject ();
-			l.transform.position = position;
-			l.transform.rotation = transform.rotation;
-			l.transform.LookAt (fngyume);
-			l.transform.Translate (new Vector3 ((explosionradius*3 * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius*3 * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = position;
+			ringpoint.transform.rotation = transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 ((explosionradius*3 * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius*3 * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(l.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 				hitnation.RecieveDamage();
@@ -164,20 +164,20 @@ public class TSAR : Rocket, AI.ISuperWeapon
 				hitnationSecondary.RecieveDamage();
 			}
 			
-			Destroy (l);
+			Destroy (ringpoint);
 		}
 		
 		steps = 24;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject m = new GameObject ();
-			m.transform.position = position;
-			m.transform.rotation = transform.rotation;
-			m.transform.LookAt (fngyume);
-			m.transform.Translate (new Vector3 ((explosionradius*4 * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), (explosionradius*4 * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));
-			wtc.WriteAnArea(m.transform.position);
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = position;
+			ringpoint.transform.rotation = transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 ((explosionradius*4 * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), (explosionradius*4 * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));
+			wtc.WriteAnArea(ringpoint.transform.position);
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(m.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 				hitnation.RecieveDamage();
@@ -187,7 +187,7 @@ public class TSAR : Rocket, AI.ISuperWeapon
 				hitnationSecondary.RecieveDamage();
 			}
 			
-			Destroy (m);
+			Destroy (ringpoint);
 		}
 
 		base.Explode(position, reachedTargetPosition);
