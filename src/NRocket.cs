@@ -156,8 +156,8 @@ public class NRocket : Weapon {
 	
 	public virtual void DrawTheLine()
 	{
-		Color32 color1 = (Color32)Color.yellow;
-		Color32 color2 = (Color32)Color.red;
+		Color32 color1 = Color.yellow;
+		Color32 color2 = Color.red;
 		
 		trajectory.SetColors(color1, color2);
 		

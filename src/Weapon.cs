@@ -5,9 +5,6 @@ public class Weapon : MonoBehaviour
 {
 	public Vector3 target;
 	public AI.Alliance.Name allianceName;
-	public Weapon()
-	{
-	}
 
 	protected int interceptionCounter;
 
