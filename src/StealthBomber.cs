@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class StealthBomber : Weapon, ISuperWeapon
 {
-	private float explosionradius = (float) 4;
+	private float explosionradius = 4f;
 	private Nation firingNation;
 	private Nation targetNation;
 	private AI.Alliance belongingAlliance;
@@ -15,7 +15,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 	public Quaternion QuatRotationEnd;
 	public Vector3 VectRotationStart;
 	public Vector3 VectRotationEnd;
-	public float distance = (float) 0;
+	public float distance = 0f;
 	public Transform thebomber;
 	public GameObject bombermodel;
 	public Animation bomberanim;
@@ -75,10 +75,10 @@ public class StealthBomber : Weapon, ISuperWeapon
 
 	public IEnumerator ToggleCloak (bool cloak)
 	{
-		float timer = (float) 1;
+		float timer = 1f;
 		if(cloak) {	
 			for (float i = 0; i < timer; i+=Time.deltaTime) {
-				float normtime = Mathf.Min ((1/timer) * i, (float)1);
+				float normtime = Mathf.Min ((1/timer) * i, 1f);
 				bombrenderer.material.SetFloat("_Cutoff", normtime);
 				for (int ii = 0; ii < bombertrails.Length; ii++) {
 					bombertrails[ii].time = Mathf.Lerp(2, 0, normtime);
@@ -90,7 +90,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 				bombertrails[ii].enabled = false;
 			}
 			
-			bombrenderer.material.SetFloat("_Cutoff", (float) 1);
+			bombrenderer.material.SetFloat("_Cutoff", 1f);
 			
 		} else {
 			for (int ii = 0; ii < bombertrails.Length; ii++) {
@@ -98,14 +98,14 @@ public class StealthBomber : Weapon, ISuperWeapon
 			}
 			
 			for (float i = 0; i < timer; i+=Time.deltaTime) {
-				float normtime = Mathf.Min ((1/timer) * i, (float)1);
-				bombrenderer.material.SetFloat("_Cutoff", (float)1-normtime);
+				float normtime = Mathf.Min ((1/timer) * i, 1f);
+				bombrenderer.material.SetFloat("_Cutoff", 1f-normtime);
 				for (int ii = 0; ii < bombertrails.Length; ii++) {
 					bombertrails[ii].time = Mathf.Lerp(0, 2, normtime);
 				}
 				yield return new WaitForEndOfFrame();
 			}
-			bombrenderer.material.SetFloat("_Cutoff", (float)0);
+			bombrenderer.material.SetFloat("_Cutoff", 0f);
 		}
 	}
 
@@ -114,19 +114,19 @@ public class StealthBomber : Weapon, ISuperWeapon
 		bomberanim.clip = bomberanims[1];
 		bomberanim.Play();
 		
-		float movespeed = (float) 10;
+		float movespeed = 10f;
 
 		for (float i = 0; i < distance; i += Time.deltaTime * movespeed) {
 			Vector3 bombertarget = Vector3.zero;		
 			float normtime = (1/distance) * i;
 			Quaternion lastbomberrotation = thebomber.rotation;
-			transform.rotation = Quaternion.Slerp (QuatRotationStart, QuatRotationEnd, Mathf.Min ((float) 1, normtime + (float)0.1));
+			transform.rotation = Quaternion.Slerp (QuatRotationStart, QuatRotationEnd, Mathf.Min (1f, normtime + 0.1f));
 			bombertarget = thebomber.transform.position;
 			transform.rotation = Quaternion.Slerp (QuatRotationStart, QuatRotationEnd, normtime);
 			
 			thebomber.LookAt (bombertarget, transform.forward);
-			Quaternion newbomberroration = thebomber.rotation;			
-			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, (float) 0.05f);
+			Quaternion newbomberrotation = thebomber.rotation;			
+			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberrotation, 0.05f);
 			if(normtime >= 0.9f && this.cloacked) {
 				StartCoroutine (this.ToggleCloak(false));
 				this.cloacked = false;
@@ -141,7 +141,7 @@ public class StealthBomber : Weapon, ISuperWeapon
 		bomberanim.clip = bomberanims[0];
 		bomberanim.Play();
 		bool hasexploded = false;
-		float currenttime = (float) 0;
+		float currenttime = 0f;
 		while (bomberanim.isPlaying) {
 			currenttime += Time.deltaTime;
 			if (currenttime > bomberanims [0].length/3 && !hasexploded) {
@@ -157,13 +157,13 @@ public class StealthBomber : Weapon, ISuperWeapon
 			Vector3 bombertarget = Vector3.zero;		
 			float normtime = (1/distance) * i;
 			Quaternion lastbomberrotation = thebomber.rotation;
-			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, Mathf.Min ((float) 1, normtime + (float)0.1));
+			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, Mathf.Min (1f, normtime + 0.1f));
 			bombertarget = thebomber.transform.position;
 			transform.rotation = Quaternion.Slerp (QuatRotationEnd, QuatRotationStart, normtime);
 			
 			thebomber.LookAt (bombertarget, transform.forward);
-			Quaternion newbomberroration = thebomber.rotation;			
-			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberroration, (float) 0.05f);
+			Quaternion newbomberrotation = thebomber.rotation;			
+			thebomber.rotation = Quaternion.Lerp(lastbomberrotation, newbomberrotation, 0.05f);
 			
 			yield return new WaitForEndOfFrame();
 		}
@@ -183,28 +183,28 @@ public class StealthBomber : Weapon, ISuperWeapon
 
 	void Explode (bool reachedTargetPosition, Vector3 launchtarget)
 	{
-		Transform fngyume = GameObject.Find ("finalglobe").transform;
+		Transform globe = GameObject.Find ("finalglobe").transform;
 		
 		LookUpTextureColor lutc = GameObject.Find("CoordinatesGlobe").GetComponent<LookUpTextureColor>();
 		citymanager cm = GameObject.Find ("Cities").GetComponent<citymanager> ();
 		WriteTextureColor wtc = lutc.GetComponent<WriteTextureColor> ();
 		
-		GameObject fallextart = new GameObject ();
-		fallextart.transform.position = launchtarget;
-		fallextart.transform.rotation = targetNation.transform.rotation;
-		fallextart.transform.LookAt (fngyume);
-		fallextart.transform.Translate (new Vector3(0, 0, -1));		
+		GameObject impactpoint = new GameObject ();
+		impactpoint.transform.position = launchtarget;
+		impactpoint.transform.rotation = targetNation.transform.rotation;
+		impactpoint.transform.LookAt (globe);
+		impactpoint.transform.Translate (new Vector3(0, 0, -1));		
 		
 		Nation hitnation = null;
 		Nation hitnationSecondary = null;
 		
-		hitnation = lutc.MakeRocketColorCast(fallextart.transform.position);
+		hitnation = lutc.MakeRocketColorCast(impactpoint.transform.position);
 		if(hitnation != null) {
 			hitnationSecondary = hitnation;
 		}
-		cm.RegisterRocketHit (fallextart.transform.position);
+		cm.RegisterRocketHit (impactpoint.transform.position);
 		
-		wtc.WriteAnArea(fallextart.transform.position);
+		wtc.WriteAnArea(impactpoint.transform.position);
 		
 		if ( hitnation != null ) {
 			hitnation.RecieveDamage();
@@ -213,19 +213,19 @@ public class StealthBomber : Weapon, ISuperWeapon
 			hitnation.RecieveDamage();
 		}
 
-		Destroy (fallextart);
+		Destroy (impactpoint);
 		
 		int steps = 3;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject ei = new GameObject ();
-			ei.transform.position = launchtarget;
-			ei.transform.rotation = targetNation.transform.rotation;
-			ei.transform.LookAt (fngyume);
-			ei.transform.Translate (new Vector3 (((explosionradius/2) * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), ((explosionradius/2) * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));			
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = launchtarget;
+			ringpoint.transform.rotation = targetNation.transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 (((explosionradius/2) * Mathf.Sin ((Mathf.PI * 2 / steps) * i)), ((explosionradius/2) * Mathf.Cos ((Mathf.PI * 2 / steps) * i)), -1));			
 			
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(ei.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 				hitnation.RecieveDamage();
@@ -234,39 +234,39 @@ public class StealthBomber : Weapon, ISuperWeapon
 				hitnationSecondary.RecieveDamage();
 			}
 			
-			Destroy (ei);
+			Destroy (ringpoint);
 		}
 
 		steps = 6;
 		
 		for (int i = 0; i < steps; i++) {
-			GameObject fugamaru = new GameObject ();
-			fugamaru.transform.position = launchtarget;
-			fugamaru.transform.rotation = targetNation.transform.rotation;
-			fugamaru.transform.LookAt (fngyume);
-			fugamaru.transform.Translate (new Vector3 ((explosionradius * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
+			GameObject ringpoint = new GameObject ();
+			ringpoint.transform.position = launchtarget;
+			ringpoint.transform.rotation = targetNation.transform.rotation;
+			ringpoint.transform.LookAt (globe);
+			ringpoint.transform.Translate (new Vector3 ((explosionradius * Mathf.Sin ((Mathf.PI * 2 / steps) * (i+0.5f))), (explosionradius * Mathf.Cos ((Mathf.PI * 2 / steps) * (i+0.5f))), -1));
 			
 			hitnation = null;
-			hitnation = lutc.MakeRocketColorCast(fugamaru.transform.position);
+			hitnation = lutc.MakeRocketColorCast(ringpoint.transform.position);
 			if(hitnation != null) {
 				hitnation.RecieveDamage();
 			} else if(hitnationSecondary != null) {
 				hitnationSecondary.RecieveDamage();
 			}
 
-			Destroy (fugamaru);
+			Destroy (ringpoint);
 		}
 		
 		GameObject nukefake = Instantiate(nukeprefab, launchtarget + targetNation.transform.up * 1f, targetNation.transform.rotation) as GameObject;
 		nukefake.transform.parent = superWeaponBaseBuilderGO.transform;
 		
-		Vector3 nukefakelook = Vector3.zero;
-		GameObject xxxxa = Instantiate(groundburn, launchtarget, targetNation.transform.rotation) as GameObject;
-		xxxxa.transform.parent = superWeaponBaseBuilderGO.transform;
+		Vector3 globecenter = Vector3.zero;
+		GameObject burnmark = Instantiate(groundburn, launchtarget, targetNation.transform.rotation) as GameObject;
+		burnmark.transform.parent = superWeaponBaseBuilderGO.transform;
 		
-		xxxxa.transform.LookAt(nukefakelook,Vector3.up);
-		xxxxa.transform.Rotate(new Vector3(-90f, 0f, 0f));
-		xxxxa.transform.Rotate(new Vector3(0f, -90f, 0f));
+		burnmark.transform.LookAt(globecenter,Vector3.up);
+		burnmark.transform.Rotate(new Vector3(-90f, 0f, 0f));
+		burnmark.transform.Rotate(new Vector3(0f, -90f, 0f));
 		
 		Camera.mainCamera.gameObject.GetComponent<TBOrbitMod>().Shake();
 
