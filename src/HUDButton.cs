@@ -16,9 +16,9 @@ public abstract class HUDButton : MonoBehaviour, IHUDButton {
 	protected bool locked;
 
 	public virtual void Awake(){
-		button = (tk2dSprite)transform.FindChild("Button").GetComponent<tk2dSprite>();
-		lockIcon = (tk2dSprite)transform.FindChild("Lock").GetComponent<tk2dSprite>();
-		statusText = (tk2dTextMesh)transform.FindChild("Status").GetComponent<tk2dTextMesh>();
+		button = transform.FindChild("Button").GetComponent<tk2dSprite>();
+		lockIcon = transform.FindChild("Lock").GetComponent<tk2dSprite>();
+		statusText = transform.FindChild("Status").GetComponent<tk2dTextMesh>();
 		
 		progressBar = GetComponentInChildren<ProgressbarMenu>();
 	}

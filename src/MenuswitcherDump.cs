@@ -19,7 +19,7 @@ public class MenuswitcherDump : MonoBehaviour {
     {
         int nationCount = 0;
 
-        Menuswitcher menu = FindObjectOfType<Menuswitcher>() as Menuswitcher;
+        Menuswitcher menu = FindObjectOfType<Menuswitcher>();
 
         string tmpfileName = string.Format(fileName, menu.name);
 

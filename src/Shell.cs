@@ -82,7 +82,7 @@ public sealed class Shell : MonoBehaviour
         EvdarelCommon.AnalyticsCommon.startSession("YOUR_ANALYTICS_API_KEY");
         // sm must be assigned in the inspector, or this line throws and the social setup below
         // never runs.
-        musicplayer = (AudioSource)sm.MusicTrack;
+        musicplayer = sm.MusicTrack;
         musicplayer.enabled = true;
 
         SocialMedia.Instance.Init();
