@@ -34,7 +34,7 @@ public class FirstStrikeController : HUDButton {
 	public override void Init(Subcommandante ai)
 	{
 		base.Init(ai);
-		IsAvailable = ai.DME.NumRocketsTotal >= 9;
+		IsAvailable = ai.DME.NumRocketsTotal >= AISettings.MIN_ROCKETS_NEEDED_FOR_FIRSTSTRIKE;
 
 		UpdateButtonState();
 
@@ -57,7 +57,7 @@ public class FirstStrikeController : HUDButton {
 	
 	private void OnMinRocketsForFSUpdate(object sender, MinRocketsForFSArgs e)
 	{
-		IsAvailable = e.NumRocketsTotal >= 9;
+		IsAvailable = e.NumRocketsTotal >= AISettings.MIN_ROCKETS_NEEDED_FOR_FIRSTSTRIKE;
 		UpdateButtonState();
 	}
 	

@@ -51,7 +51,7 @@ public class HighlightController : HUDButton {
 		statusText.text = "cooldown";
 		statusText.Commit();
 		
-		ShowProgressBar(60f);
+		ShowProgressBar(AISettings.HUD_HIGHLIGHTING_COOLDOWN);
 	}
 	
 	private void OnHighlightingUpdate(object sender, HighlightingArgs e)

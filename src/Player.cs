@@ -268,7 +268,7 @@ public class Player : MonoBehaviour
                                     firststrikeanimation.Play("nothing2");
                                     firststrikeanimation["nothing2"].speed = 1.5f / Time.timeScale;
                                     _assignedAI.RequestFirstStrike(hit2.point, targetnation2, menuswitcher, false);
-                                    hudButton.ShowProgressBar(15f);
+                                    hudButton.ShowProgressBar(AISettings.HUD_FIRSTSTRIKE_COOLDOWN);
 
 
                                     if (aiGame.GameCommandMode != AIGame.Mode.Standard)
@@ -331,7 +331,7 @@ public class Player : MonoBehaviour
                             firststrikeanimation["nothing2"].speed = 1.5f / Time.timeScale;
 
                             _assignedAI.RequestFirstStrike(hit2.point, targetnation2, menuswitcher, false);
-                            hudButton.ShowProgressBar(15f);
+                            hudButton.ShowProgressBar(AISettings.HUD_FIRSTSTRIKE_COOLDOWN);
 
                             if (aiGame.GameCommandMode != AIGame.Mode.Standard)
                             {
@@ -985,7 +985,7 @@ public class Player : MonoBehaviour
         Shell.Instance.Menuswitcher.DisableFastPlay();
 		Time.timeScale = 0.01f;
 		Time.fixedDeltaTime = Time.timeScale*0.02f;
-        menuswitcher.Do_ToMenu(7);
+        menuswitcher.Do_ToMenu((int)Menuswitcher.MainMenus.Research);
         radialscript.DisableMenu();
 		selectedcommand = Command.readyresearch;
 	}
