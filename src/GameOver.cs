@@ -46,12 +46,12 @@ public class GameOver : MonoBehaviour
 	}
 	
 	public void CheckForGameOver(){
-		bool playerwins = false;
+		bool enemiesLeft = false;
 		foreach(AIWrapper enemyAI in AIGame.Instance.EnemyAIs){
 			if(enemyAI.SC.DME.Alliance.Nations.Count > 0)
-				playerwins = true;
+				enemiesLeft = true;
 		}
-		if(!playerwins){
+		if(!enemiesLeft){
 			menuswitcher.KillAlerts();
 			player.CleanUpRequest();
 			StartCoroutine(menuswitcher.EndAnimation(true));
@@ -62,15 +62,15 @@ public class GameOver : MonoBehaviour
 	public void CheckForTrueEnding()
 	{
 		if(!inTrueEnding) {
-			bool hasWon = false;
+			bool enemyHasRockets = false;
 			foreach(AIWrapper enemyAI in AIGame.Instance.EnemyAIs){
 				if(enemyAI.SC.DME.NumRocketsTotal > 0) {
-					hasWon = true;
+					enemyHasRockets = true;
 					break;
 				}
 			}
 
-			if(!hasWon) {
+			if(!enemyHasRockets) {
 				inTrueEnding = true;
 				menuswitcher.KillAlerts();
 				player.CleanUpRequest();

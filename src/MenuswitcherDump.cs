@@ -17,7 +17,7 @@ public class MenuswitcherDump : MonoBehaviour {
 
     void DumpObject()
     {
-        int nationCount = 0;
+        int lineCount = 0;
 
         Menuswitcher menu = FindObjectOfType<Menuswitcher>();
 
@@ -87,11 +87,11 @@ public class MenuswitcherDump : MonoBehaviour {
 
                 UnityEngine.Debug.Log(buffer);
                 writer.WriteLine(buffer);
-                nationCount++;
+                lineCount++;
             }
         }
         writer.Close();
 
-        UnityEngine.Debug.Log("wrote " + nationCount + " lines to " + string.Format(fileName, menu.name));
+        UnityEngine.Debug.Log("wrote " + lineCount + " lines to " + string.Format(fileName, menu.name));
     }
 }
