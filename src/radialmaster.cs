@@ -143,12 +143,10 @@ public class radialmaster : MonoBehaviour {
 	}
 	
 	Vector3 getPointOnCircle(Vector3 center, float radius, int ammount, int number, float adjust){
-		Vector3 returner;
 		float direction = (2* Mathf.PI) / ammount;
 		float angle = direction * number + Mathf.PI /2 + adjust * 2 * Mathf.PI;
 		Vector3 pos = new Vector3((Mathf.Cos(angle) * radius), (Mathf.Sin(angle) * radius), -5)+center;
-		returner =pos;
-		return returner;
+		return pos;
 	}
 		
 	
@@ -157,94 +155,94 @@ public class radialmaster : MonoBehaviour {
 	int interval=6;
 	
 	mainmenu=1;
-	int ammountthingie=0;
+	int slotcount=0;
 	int ammount2=0;
 	int ammount3=0;
 	if(cruise && bld){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount2+=interval;
 		ammount3+=interval;
 
 	}
 	if(irbm && bld){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount2+=interval;
 		ammount3+=interval;
 
 	}
 	
 	if(icbm && bld){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount2+=interval;
 		ammount3+=interval;
 	}
 	
 	//bauen
-	ammountthingie+=1;
+	slotcount+=1;
 	ammount3+=1;
 	if(!bld){
-	ammountthingie-=1;
+	slotcount-=1;
 	ammount3-=1;
 	}
 
 	//attack1
 	if(atk){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount3+=interval;
 	}
 	//attack2
 	if(atk2){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount3+=interval;
 	}
 	//verteidigen
 	if(def){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount3+=interval;		
 	}
 
 	//forschen
-	ammountthingie+=1;
+	slotcount+=1;
 	ammount3+=1;	
 	if(!atk && !atk2 && !def){
-	ammountthingie-=1;
+	slotcount-=1;
 	ammount3-=1;
 	}
 	
 	//ausbauen
 	if(exp){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount3+=interval;
 	}	
 	if(rsr){
-		ammountthingie+=interval;
+		slotcount+=interval;
 		ammount3+=interval;
 	}
 	if(dst){
-		ammountthingie+=interval;
+		slotcount+=interval;
 	}	
 	
-	ammountthingie+=1;
+	slotcount+=1;
 	if(!exp && !rsr && !dst){
-	ammountthingie-=1;
+	slotcount-=1;
 	}
 	
-	parentnbr=ammountthingie;
+	parentnbr=slotcount;
 	parentbldnbr=ammount2;
 	parentdstnbr=ammount3;
 	
-	float turntextadjust=1f/ammountthingie/2f;
+	float turntextadjust=1f/slotcount/2f;
 	
 	float turnpositionadjust=-0.25f;
 	turntextadjust=0;
-	float bavariashittingyournation=0;
-		if(ammountthingie%2!=0){
-		turntextadjust-=1f/ammountthingie/2f;
-		bavariashittingyournation=-0.5f;
+	float oddcountoffset=0;
+		if(slotcount%2!=0){
+		turntextadjust-=1f/slotcount/2f;
+		oddcountoffset=-0.5f;
 		}
 	
 	int position=0;
-	position-=Mathf.RoundToInt(ammountthingie*0.75f)-(interval/2);
+	position-=Mathf.RoundToInt(slotcount*0.75f)-(interval/2);
 	
 	for(int i=5;i<8;i++){
 	thebuttons[i].parent=this.gameObject.transform;
@@ -255,8 +253,8 @@ public class radialmaster : MonoBehaviour {
 	if(exp){
 		thebuttons[2].gameObject.SetActiveRecursively(true);
 		turningtexts[2].gameObject.SetActiveRecursively(false);
-		targetpositions[2]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[2].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[2]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[2].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		position+=interval;
 	}
 	else{
@@ -266,8 +264,8 @@ public class radialmaster : MonoBehaviour {
 	if(rsr){
 		thebuttons[3].gameObject.SetActiveRecursively(true);
 		turningtexts[3].gameObject.SetActiveRecursively(false);
-		targetpositions[3]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[3].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[3]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[3].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		position+=interval;
 	}
 	else{
@@ -277,8 +275,8 @@ public class radialmaster : MonoBehaviour {
 	if(dst){
 		thebuttons[4].gameObject.SetActiveRecursively(true);
 		turningtexts[4].gameObject.SetActiveRecursively(false);
-		targetpositions[4]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[4].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[4]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[4].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		position+=interval;
 	}
 	else{
@@ -293,8 +291,8 @@ public class radialmaster : MonoBehaviour {
 	if(icbm && bld){
 		thebuttons[7].gameObject.SetActiveRecursively(true);
 		turningtexts[7].gameObject.SetActiveRecursively(false);
-		targetpositions[7]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[7].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[7]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[7].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		changetexts[2].spriteId=changetexts[2].GetSpriteIdByName("03_build");
 		position+=interval;	
 
@@ -308,8 +306,8 @@ public class radialmaster : MonoBehaviour {
 	if(irbm && bld){
 		thebuttons[6].gameObject.SetActiveRecursively(true);
 		turningtexts[6].gameObject.SetActiveRecursively(false);
-		targetpositions[6]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[6].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[6]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[6].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		changetexts[1].spriteId=changetexts[1].GetSpriteIdByName("03_build");
 		position+=interval;
 		
@@ -321,8 +319,8 @@ public class radialmaster : MonoBehaviour {
 	if(cruise && bld){
 		thebuttons[5].gameObject.SetActiveRecursively(true);
 		turningtexts[5].gameObject.SetActiveRecursively(false);
-		targetpositions[5]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[5].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[5]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[5].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		changetexts[0].spriteId=changetexts[0].GetSpriteIdByName("03_build");
 		position+=interval;
 	}
@@ -338,8 +336,8 @@ public class radialmaster : MonoBehaviour {
 	if(atk){
 		thebuttons[0].gameObject.SetActiveRecursively(true);
 		turningtexts[0].gameObject.SetActiveRecursively(false);
-		targetpositions[0]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[0].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[0]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[0].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		position+=interval;
 	}
 	else{
@@ -349,8 +347,8 @@ public class radialmaster : MonoBehaviour {
 	if(atk2){
 		thebuttons[1].gameObject.SetActiveRecursively(true);
 		turningtexts[1].gameObject.SetActiveRecursively(false);
-		targetpositions[1]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[1].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[1]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[1].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		position+=interval;
 	}
 	else{
@@ -360,8 +358,8 @@ public class radialmaster : MonoBehaviour {
 	if(def){
 		thebuttons[8].gameObject.SetActiveRecursively(true);
 		turningtexts[8].gameObject.SetActiveRecursively(false);
-		targetpositions[8]=getPointOnCircle(Vector3.zero, radius, ammountthingie, position, turntextadjust);
-		turningtexts[8].localEulerAngles=new Vector3(0f,0f,360f /ammountthingie*(position+(bavariashittingyournation)));
+		targetpositions[8]=getPointOnCircle(Vector3.zero, radius, slotcount, position, turntextadjust);
+		turningtexts[8].localEulerAngles=new Vector3(0f,0f,360f /slotcount*(position+(oddcountoffset)));
 		position+=interval;
 	}
 	else{
@@ -632,8 +630,8 @@ public class radialmaster : MonoBehaviour {
 		string ender=uiItem.name.Substring(uiItem.name.Length-1,1);
 		int result;
 		
-		bool wins = System.Int32.TryParse( ender , out result );
-		 if(wins){
+		bool hasnumber = System.Int32.TryParse( ender , out result );
+		 if(hasnumber){
 			try{
 			typeof (radialmaster).GetMethod(namer).Invoke(this, new object[]{result});
 			}
