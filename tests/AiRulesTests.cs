@@ -6,8 +6,8 @@ using Xunit;
 using WT = AI.TechTreeSuperWeapon.WeaponTypes;
 using WS = AI.TechTreeSuperWeapon.WeaponStates;
 
-// The AI's rules under the jobs: research levels and effects, super weapon states, the decision
-// map's statistics and tit-for-tat records, the order stacks. Driven through their first-commit callers.
+// The AI's rules: research levels and effects, super weapon states, the decision
+// map's statistics and tit-for-tat records, the order stacks. Driven through their callers in the game.
 public class AiRulesTests
 {
 	// A game as USA against WesternEurope and NorthKorea (both in stand-by: they only research and

@@ -4,7 +4,7 @@ using AI;
 using UnityEngine;
 using Xunit;
 
-// Job 15: the CPU enemies act in each mode of their Subcommandante, choose targets through the
+// The CPU enemies act in each mode of their Subcommandante, choose targets through the
 // decision map, defend through the rocket map and give up when beaten. The AIs draw with an
 // unseeded System.Random: each case sets up what makes its outcome certain.
 public class AiTests

@@ -5,7 +5,7 @@ using AI;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10-12: attack, intercepting incoming rockets, first strike.
+// Attack, intercepting incoming rockets, first strike.
 public class AttackDefendTests
 {
 	// The selection menu turns the globe to the USA within a second; then Western Europe is in sight.

@@ -2,7 +2,7 @@ using AI;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6-9: build rockets, disarm them (true ending), expand (continent unlocks), research.
+// Build rockets, disarm them (true ending), expand (continent unlocks), research.
 public class BuildExpandResearchTests
 {
 	// A game as USA whose player has seen the tutorials (their pauses would stop the clock).

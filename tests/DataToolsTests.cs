@@ -10,7 +10,7 @@ using UnityEngine;
 using Vectrosity;
 using Xunit;
 
-// Jobs 20-21: save database, server time, connection, OBB loader; dev tools and the components that
+// Save database, server time, connection, OBB loader; dev tools and the components that
 // draw or animate. Components the scene has no place for are added to the game, as the editor would.
 public class DataToolsTests
 {

@@ -5,7 +5,7 @@ using EvdarelCommon;
 using UnityEngine;
 using Xunit;
 
-// Jobs 16-17: alerts and tutorials at their moments; the end of a game (won, lost, true ending)
+// Alerts and tutorials at their moments; the end of a game (won, lost, true ending)
 // with its screen and saved counters, restart and back to the selection.
 public class GameOverTests
 {

@@ -4,7 +4,7 @@ using EvdarelCommon;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18-19: pause, music states and sound effects, volume switches; sharing, review, alert view, credits.
+// Pause, music states and sound effects, volume switches; sharing, review, alert view, credits.
 public class SoundSocialTests
 {
 	// Lets the game play that long (a frame a step), going through the tutorial pages as they come.

@@ -4,7 +4,7 @@ using EvdarelCommon;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-5: app start, main menu, alliance selection, starting a game, the radial menu.
+// App start, main menu, alliance selection, starting a game, the radial menu.
 public class StartTests
 {
 	[Fact]

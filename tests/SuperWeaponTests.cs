@@ -5,7 +5,7 @@ using AI;
 using UnityEngine;
 using Xunit;
 
-// Jobs 13-14: super weapons (TSAR, stealth bomber) from the HUD button, highlighting the alliances.
+// Super weapons (TSAR, stealth bomber) from the HUD button, highlighting the alliances.
 public class SuperWeaponTests
 {
 	const TechTreeSuperWeapon.WeaponTypes Tsar = TechTreeSuperWeapon.WeaponTypes.TSAR;
