@@ -4,7 +4,7 @@ public class MenuSwitcherAlert
 {
     public string attackAlliance { get; set; }
 
-    public string targetContient { get; set; }
+    public string targetContinent { get; set; }
 
     public Menuswitcher.AlertTypes type { get; set; }
 

@@ -419,14 +419,14 @@ public class Menuswitcher : MonoBehaviour
 	public void RegisterAlert(string a, string b, AlertTypes type)
 	{
 		foreach (MenuSwitcherAlert pending in alerts) {
-			if (pending.type == type && pending.attackAlliance == a && pending.targetContient == b) {
+			if (pending.type == type && pending.attackAlliance == a && pending.targetContinent == b) {
 				return;
 			}
 		}
 
 		MenuSwitcherAlert alert = new MenuSwitcherAlert();
 		alert.attackAlliance = a;
-		alert.targetContient = b;
+		alert.targetContinent = b;
 		alert.type = type;
 		alert.time = DateTime.Now;
 		if (type == AlertTypes.ResearchCompleded) {
@@ -509,12 +509,12 @@ public class Menuswitcher : MonoBehaviour
 	{
 		switch (alert.type) {
 		case AlertTypes.FirstStrike:
-			if (string.IsNullOrEmpty(alert.targetContient)) {
+			if (string.IsNullOrEmpty(alert.targetContinent)) {
 				return "first strike by " + AllianceLabel(alert.attackAlliance) + "!";
 			}
-			return "first strike by " + AllianceLabel(alert.attackAlliance) + " on " + ContinentLabel(alert.targetContient) + "!";
+			return "first strike by " + AllianceLabel(alert.attackAlliance) + " on " + ContinentLabel(alert.targetContinent) + "!";
 		case AlertTypes.CityDestroyed:
-			return alert.attackAlliance + " destroyed, population " + alert.targetContient + " lost";
+			return alert.attackAlliance + " destroyed, population " + alert.targetContinent + " lost";
 		case AlertTypes.ResearchCompleded:
 			return "research completed: " + alert.research;
 		case AlertTypes.ArsenalReduction:
