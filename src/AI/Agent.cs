@@ -215,12 +215,12 @@ namespace AI
 			nations.Shuffle();
 			Nation nation = null;
 			int maxRockets = 0;
-			Nation bullshitNation = null;
+			Nation spareCruiseNation = null;
 			foreach(Nation n in nations) {
 				if(n.currentstate == Nation.State.active) {
 					// this essentially is what makes nations with 1 cuise idle.
 					if(n.NumRocketsOfType(RocketController.TYPE_CRUISE) > 1) {
-						bullshitNation = n;
+						spareCruiseNation = n;
 						break;
 					}
 
@@ -231,8 +231,8 @@ namespace AI
 				}
 			}
 
-			if(bullshitNation != null) {
-				bullshitNation.DisarmRocket(this, RocketController.TYPE_CRUISE);
+			if(spareCruiseNation != null) {
+				spareCruiseNation.DisarmRocket(this, RocketController.TYPE_CRUISE);
 				decisionMap.ReportDraw(DecisionMap.DrawType.Disarm, DME.Alliance.AllianceName, Alliance.Name.neutral);
 			} else if(nation != null) {
 				if(nation.HasRocketOfType(RocketController.TYPE_ICBM)) {
